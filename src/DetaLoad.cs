@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with empty Start and Update methods.
+/// </summary>
+public class DetaLoad : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+	
+    // Update is called once per frame
+    void Update()
+    {
+		
+    }
+}
