@@ -376,7 +376,7 @@ public class EventController : MonoBehaviour
 				} else if (define.EVE_DELETE_PREFAB.Equals (type)) {
 						DeletePrefab (event_dic [event_context_no].content);
 				} else if (define.EVE_UI_BUTTON_FALSE.Equals (type)) {
-						SetPushingUiButton (false, event_dic [event_context_no].event_content);
+						SetPushingUiButton (false, event_dic [event_context_no].content);
 				} else if (define.EVE_UI_BUTTON_TRUE.Equals (type)) {
 						SetPushingUiButton (true, string.Empty);
 				} else if (define.EVE_LOAD_SCENE.Equals (type)) {

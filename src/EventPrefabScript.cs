@@ -79,9 +79,7 @@ public class EventPrefabScript : MonoBehaviour {
     }
 
 	public void EndEventInDestoryPrefabArchiveCheck() {
-		// Looks up nextEvent_nothingArchive with GetItem, whereas EndEventNextEvent uses
-		// GetArchive for the same field.
-		if (!GameData.GetInstance ().GetItem (nextEvent_nothingArchive)) {
+		if (!GameData.GetInstance ().GetArchive (nextEvent_nothingArchive)) {
 			Debug.Log ("アーカイブフラグないから次進むよー");
 			GameObject.Find ("Manager").GetComponent<EventController> ().SetEventNo ();
 		}

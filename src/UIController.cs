@@ -214,7 +214,7 @@ public class UIController : MonoBehaviour
         GameData.GetInstance().CanTouchFlg = false;
 
         // Opening the map stops the blink that UpdateUI started and turns the animator back on.
-        Header.RemoveComponent<Blinker>();
+        MapButton.RemoveComponent<Blinker>();
         var anim = MapButton.GetComponent<Animator>();
         anim.enabled = true;
         GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity) as GameObject;

@@ -1,0 +1,16 @@
+// Stands in for UnityEditor and Uniject: the game only imports these namespaces (an editor-only
+// sprite packer and an unused dependency-injection library); nothing of them runs here.
+namespace UnityEditor
+{
+    /// <summary>The editor is never running in the stand-in.</summary>
+    public static class EditorApplication
+    {
+        public static bool isPlaying => true;
+    }
+}
+
+namespace Uniject
+{
+    /// <summary>Marks the namespace; the game calls nothing in it.</summary>
+    public static class UnijectNamespace { }
+}
