@@ -114,7 +114,7 @@ public class CommandRunner
         {
             Say("error: " + e.Message);
         }
-        return !EngineHost.QuitRequested;
+        return true;
     }
 
     private void Say(string text) => output.WriteLine("host: " + text);
@@ -131,6 +131,15 @@ public class CommandRunner
     private GameObject Active(string path)
     {
         var go = GameObject.Find(path);
+        int slash = path.LastIndexOf('/'), hash = path.LastIndexOf('#');
+        if (go == null && 0 < slash && slash < hash)
+        {
+            // "Parent/Name#N": the Nth active child of that name, as in a list of like-named buttons
+            string name = path.Substring(slash + 1, hash - slash - 1);
+            go = GameObject.Find(path.Substring(0, slash))?.transform.Cast<Transform>()
+                .Where(t => t.name == name && t.gameObject.activeInHierarchy)
+                .Select(t => t.gameObject).ElementAtOrDefault(int.Parse(path.Substring(hash + 1)) - 1);
+        }
         if (go == null) Say("no active object " + path);
         return go;
     }

@@ -355,7 +355,7 @@ public class GameData
         {
             return;
         }
-        int free = Mathf.Min(save.free_magatama, count);
+        int free = System.Math.Min(save.free_magatama, count);
         save.free_magatama -= free;
         save.pay_magatama -= count - free;
         Save();

@@ -9,7 +9,7 @@ public class HintData : ScriptableObject {
   public class Param {
     public string no;       //ヒント番号
     public string place_name = string.Empty;     //表示する場所 (空なら全部)
-    public string[] scene_name = new string[0];      //表示するシーン (空の要素なら全部)
+    public string[] scene_name = new string[] { string.Empty };      //表示するシーン (空の要素なら全部、書かなければ全部)
     public string no_flg_name = string.Empty;      //このフラグが立ったら表示しない
     public string exist_flg_name = string.Empty;     //このフラグ(装備アイテム)があるときだけ表示
     public string title = string.Empty;      //タイトル

@@ -173,10 +173,10 @@ public class ItemScript : MonoBehaviour {
             }
             // The first combine item becomes the selection again, and SelectItem then re-shows its
             // detail.
-            select_item_key = match_item_key;
-            match_item_key = string.Empty;
+            select_item_key = string.Empty;
             isUse = true;
-            SelectItem(select_item_key);
+            SelectItem(match_item_key);
+            match_item_key = string.Empty;
         }
     }
 
@@ -265,7 +265,6 @@ public class ItemScript : MonoBehaviour {
                     SoundController.GetInstance().PlaySEWithVolume("113", 1f);
                     MatchDetail.SetActive(false);
                     ItemBtn.SetActive(false);
-                    MatchEnd.SetActive(true);
                     Sprite[] sprite = Resources.LoadAll<Sprite>("img/item/item");
 
                     if (null == Array.Find(sprite, s => s.name.Equals(matched_item)))
@@ -283,6 +282,7 @@ public class ItemScript : MonoBehaviour {
                     // The tint is applied before SelectItem, which resets it only for the old key.
                     ItemListBack.transform.FindChild(matched_item).GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 1f);
                     SelectItem(matched_item);
+                    MatchEnd.SetActive(true);
                     // Set after SelectItem, which would otherwise treat the same key as a deselect
                     // on a later tap.
                     select_item_key = matched_item;

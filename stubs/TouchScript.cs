@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace TouchScript
 {
-    /// <summary>Stands in for TouchScript's manager (only its namespace is imported by the game).</summary>
+    /// <summary>Marks the namespace; the game imports it and calls nothing in it.</summary>
     public static class TouchManager { }
 }
 
@@ -32,7 +32,6 @@ namespace TouchScript.Gestures
     {
         /// <summary>Where the last touch was, in screen pixels.</summary>
         public Vector2 ScreenPosition { get; protected set; } = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        public Vector2 PreviousScreenPosition => ScreenPosition;
         public bool GetTargetHitResult(out ITouchHit hit)
         {
             hit = new TouchHit { Transform = transform, Point = transform.position };
@@ -43,7 +42,6 @@ namespace TouchScript.Gestures
     public class TapGesture : Gesture
     {
         public event EventHandler<EventArgs> Tapped;
-        public int NumberOfTapsRequired = 1;
 
         /// <summary>Host: a tap on this object at the given screen point raises Tapped.</summary>
         public void Tap(Vector2 screenPosition)

@@ -7,11 +7,6 @@ using UnityEngine;
 
 namespace UniRx
 {
-    public struct Unit
-    {
-        public static Unit Default => default;
-    }
-
     /// <summary>The object that runs timers and per-frame observers in the frame loop.</summary>
     public class MainThreadDispatcher : MonoBehaviour
     {
@@ -115,14 +110,7 @@ namespace UniRx
         public static IObservable<long> Timer(TimeSpan dueTime) =>
             new AnonymousObservable<long>(o => MainThreadDispatcher.AddTimer(dueTime.TotalSeconds, () => { o.OnNext(0); o.OnCompleted(); }));
 
-        /// <summary>Emits every frame.</summary>
-        public static IObservable<long> EveryUpdate() =>
-            new AnonymousObservable<long>(o => { long n = 0; return MainThreadDispatcher.AddPoll(() => { o.OnNext(n++); return true; }); });
-
         /// <summary>Emits the current value on subscribe, then in each frame where it changed; ends when a Unity source is destroyed.</summary>
-        public static IObservable<TProperty> EveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector) where TSource : class =>
-            ObserveEveryValueChanged(source, propertySelector);
-
         public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector) where TSource : class =>
             new AnonymousObservable<TProperty>(o =>
             {
@@ -141,11 +129,7 @@ namespace UniRx
 
     public static class ObservableExtensions
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source) => source.Subscribe(new AnonymousObserver<T>(null, null, null));
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new AnonymousObserver<T>(onNext, null, null));
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) => source.Subscribe(new AnonymousObserver<T>(onNext, null, onCompleted));
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) => source.Subscribe(new AnonymousObserver<T>(onNext, onError, null));
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) => source.Subscribe(new AnonymousObserver<T>(onNext, onError, onCompleted));
     }
 
     public static class DisposableExtensions
@@ -167,15 +151,6 @@ namespace UniRx
 
 namespace UniRx.Triggers
 {
-    /// <summary>Stands in for UniRx.Triggers (only imported by the game): destroy notice of an object.</summary>
-    public static class ObservableTriggerExtensions
-    {
-        public static IObservable<Unit> OnDestroyAsObservable(this Component component) =>
-            new AnonymousObservable<Unit>(o =>
-            {
-                var d = new ActionDisposable(() => { o.OnNext(Unit.Default); o.OnCompleted(); });
-                DisposableExtensions.AddTo(d, component);
-                return d;
-            });
-    }
+    /// <summary>Stands in for UniRx.Triggers: the game imports the namespace and calls nothing in it.</summary>
+    public static class ObservableTriggerExtensions { }
 }

@@ -10,67 +10,27 @@ using System.Xml.Serialization;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 1;
-        public virtual int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
+        public int width { get; set; } = 1;
+        public int height { get; set; } = 1;
     }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) => Color.clear;
-        public void Apply() { }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-        public void ReadPixels(Rect source, int destX, int destY) { }
         /// <summary>A blank JPEG of the texture's size (the picture itself is not kept).</summary>
-        public byte[] EncodeToJPG() => EncodeToJPG(75);
-        public byte[] EncodeToJPG(int quality) => BlankImage.Jpeg(width, height);
-        public byte[] EncodeToPNG() => BlankImage.Png;
-        public static Texture2D whiteTexture => new Texture2D(1, 1) { name = "white" };
-        public static Texture2D blackTexture => new Texture2D(1, 1) { name = "black" };
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int w, int h, int depth) { width = w; height = h; }
-        public static RenderTexture active { get; set; }
+        public byte[] EncodeToJPG() => BlankImage.Jpeg(width, height);
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; } = new Rect(0, 0, 1, 1);
-        public Vector2 pivot { get; internal set; } = new Vector2(0.5f, 0.5f);
-        public float pixelsPerUnit { get; internal set; } = 100;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-    }
-
-    public class TextAsset : Object
-    {
-        readonly string content; readonly byte[] data;
-        public TextAsset(string text) { content = text; data = System.Text.Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] bytes) { data = bytes; content = System.Text.Encoding.UTF8.GetString(bytes); }
-        public string text => content;
-        public byte[] bytes => data;
     }
 
     internal static class BlankImage
     {
-        // a 1x1 transparent PNG
-        internal static readonly byte[] Png = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
         internal static byte[] Jpeg(int w, int h)
         {
             // SOI, a comment with the size, EOI: enough to stand for a picture that is never shown
@@ -81,8 +41,6 @@ namespace UnityEngine
             return b.ToArray();
         }
     }
-
-    public class ResourceRequest { public Object asset; public bool isDone => true; }
 
     /// <summary>Resources/ next to the running program (AppContext.BaseDirectory).</summary>
     public static class Resources
@@ -113,11 +71,7 @@ namespace UnityEngine
             if (type == typeof(Sprite)) return BlankSprite(baseName);
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = baseName };
             if (type == typeof(AudioClip)) return new AudioClip { name = baseName };
-            if (type == typeof(TextAsset))
-            {
-                var f = FindFile(path, null);
-                return f == null ? null : new TextAsset(File.ReadAllBytes(f)) { name = baseName };
-            }
+            if (type == typeof(Material)) return new Material { name = baseName };
             if (type == typeof(GameObject))
                 return File.Exists(xml) ? ObjectFile.LoadPrefab(xml, baseName) : null;
             if (type != null && typeof(ScriptableObject).IsAssignableFrom(type))
@@ -135,11 +89,11 @@ namespace UnityEngine
                 if (root == "GameObject") return ObjectFile.LoadPrefab(file, baseName);
                 var t = EngineHost.FindType(root);
                 if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return ReadTable(file, t, baseName);
-                return new TextAsset(File.ReadAllBytes(file)) { name = baseName };
+                return null;
             }
             if (imageExt.Contains(ext)) return new Texture2D(1, 1) { name = baseName };
             if (soundExt.Contains(ext)) return new AudioClip { name = baseName };
-            return new TextAsset(File.ReadAllBytes(file)) { name = baseName };
+            return null;
         }
 
         static string FindFile(string path, string[] exts)
@@ -183,9 +137,5 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
-        public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object o) { }
     }
 }

@@ -1,5 +1,4 @@
-// Stands in for Unity's built-in components: Camera, Canvas, renderers, meshes, colliders and
-// Physics, Animator (state + animation events from the object file) and AudioSource (prints
+// Stands in for Unity's built-in components: Camera, Canvas, renderers, meshes, colliders, Animator (state + animation events from the object file) and AudioSource (prints
 // what plays). Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -8,21 +7,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float depth;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main =>
@@ -30,35 +20,27 @@ namespace UnityEngine
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         /// <summary>The camera rendering now (set by the frame loop during OnWillRenderObject).</summary>
         public static Camera current { get; internal set; }
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
-        public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
+        float Aspect => (float)Screen.width / Screen.height;
         float HalfHeightAt(float d) => orthographic ? orthographicSize : d * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
         /// <summary>Screen pixels (x, y) and a distance z in front of the camera to a world point.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            float h = HalfHeightAt(p.z), w = h * aspect;
+            float h = HalfHeightAt(p.z), w = h * Aspect;
             var local = new Vector3((p.x / Screen.width * 2 - 1) * w, (p.y / Screen.height * 2 - 1) * h, p.z);
             return transform.position + transform.rotation * local;
         }
         public Vector3 WorldToScreenPoint(Vector3 world)
         {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (world - transform.position);
-            float h = HalfHeightAt(l.z), w = h * aspect;
+            float h = HalfHeightAt(l.z), w = h * Aspect;
             if (h == 0) return new Vector3(Screen.width / 2f, Screen.height / 2f, l.z);
             return new Vector3((l.x / w + 1) / 2 * Screen.width, (l.y / h + 1) / 2 * Screen.height, l.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
         public Ray ScreenPointToRay(Vector3 p)
         {
-            if (orthographic)
-            {
-                var o = ScreenToWorldPoint(new Vector3(p.x, p.y, 0));
-                return new Ray(o, transform.forward);
-            }
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
             var far = ScreenToWorldPoint(new Vector3(p.x, p.y, 1));
             return new Ray(transform.position, far - transform.position);
         }
@@ -66,20 +48,7 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
-        public float planeDistance = 100;
-        public float scaleFactor = 1;
-        public string sortingLayerName = "Default";
-        public bool overrideSorting;
-    }
-
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Shader : Object
@@ -90,14 +59,9 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture;
-        public Color color = Color.white;
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { mainTexture = source.mainTexture; color = source.color; shader = source.shader; name = source.name; }
         internal Material() { }
-        public void SetColor(string n, Color c) { color = c; }
-        public void SetTexture(string n, Texture t) { mainTexture = t; }
-        public void SetFloat(string n, float f) { }
     }
 
     public class Renderer : Component
@@ -107,32 +71,12 @@ namespace UnityEngine
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         /// <summary>The object's own material (made on first use, like Unity's instance material).</summary>
         public Material material { get => mat ??= new Material(); set => mat = value; }
-        public Material sharedMaterial { get => material; set => mat = value; }
-        public Material[] materials { get => new[] { material }; set => mat = value.FirstOrDefault(); }
-        public bool isVisible => enabledFlag && gameObject.activeInHierarchy;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
-    public class LineRenderer : Renderer { }
-    public class ParticleSystem : Component
-    {
-        public void Play() { }
-        public void Stop() { }
-        public bool isPlaying => false;
-    }
 
     public class MeshFilter : Component
     {
-        Mesh meshRef;
-        public Mesh sharedMesh { get => meshRef; set => meshRef = value; }
-        public Mesh mesh { get => meshRef ??= new Mesh(); set => meshRef = value; }
+        public Mesh sharedMesh;
     }
 
     public class Mesh : Object
@@ -141,13 +85,8 @@ namespace UnityEngine
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Vector3[] normals = new Vector3[0];
-        public Color[] colors = new Color[0];
         public Bounds bounds;
-        public int vertexCount => vertices.Length;
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
-        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-        public void SetTriangles(int[] t, int submesh) { triangles = t; }
-        public int[] GetTriangles(int submesh) => triangles;
         public void RecalculateNormals()
         {
             var n = new Vector3[vertices.Length];
@@ -171,6 +110,7 @@ namespace UnityEngine
             }
             bounds = new Bounds((min + max) / 2, max - min);
         }
+        /// <summary>Reorders nothing: the mesh is never drawn.</summary>
         public void Optimize() { }
     }
 
@@ -181,14 +121,6 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
-    }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
     }
 
     public class Collider : Component
@@ -196,22 +128,18 @@ namespace UnityEngine
         [SerializeField] bool enabledFlag = true;
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public bool isTrigger;
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
 
         /// <summary>A ray against this collider's shape (in world space).</summary>
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = default;
             if (!enabledFlag || !gameObject.activeInHierarchy) return false;
-            // to local space
             var inv = Quaternion.Inverse(transform.rotation);
             Vector3 s = transform.lossyScale;
             Vector3 o = inv * (ray.origin - transform.position), d = inv * ray.direction;
             o = new Vector3(o.x / s.x, o.y / s.y, o.z / s.z); d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
             if (!LocalRaycast(o, d, out float t, out Vector3 n)) return false;
-            Vector3 lp = o + d * t;
-            Vector3 wp = transform.TransformPoint(lp);
+            Vector3 wp = transform.TransformPoint(o + d * t);
             float dist = Vector3.Distance(ray.origin, wp);
             if (dist > maxDistance) return false;
             hit = new RaycastHit { point = wp, normal = (transform.rotation * n).normalized, distance = dist, collider = this };
@@ -245,35 +173,9 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        internal override bool LocalRaycast(Vector3 o, Vector3 d, out float t, out Vector3 n)
-        {
-            Vector3 oc = o - center; t = 0; n = Vector3.up;
-            float a = Vector3.Dot(d, d), b = 2 * Vector3.Dot(oc, d), c = Vector3.Dot(oc, oc) - radius * radius;
-            float disc = b * b - 4 * a * c;
-            if (disc < 0) return false;
-            float sq = (float)Math.Sqrt(disc);
-            t = (-b - sq) / (2 * a);
-            if (t < 0) t = (-b + sq) / (2 * a);
-            if (t < 0) return false;
-            n = (o + d * t - center).normalized;
-            return true;
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2;
-    }
-
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         internal override bool LocalRaycast(Vector3 o, Vector3 d, out float t, out Vector3 n)
         {
             t = float.PositiveInfinity; n = Vector3.up;
@@ -297,35 +199,6 @@ namespace UnityEngine
         }
     }
 
-    public class Collider2D : Behaviour { public bool isTrigger; }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
-
-    public static class Physics
-    {
-        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray, out hit, maxDistance, -1);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
-        {
-            hit = default; bool any = false;
-            foreach (var h in RaycastAll(ray, maxDistance))
-                if (!any || h.distance < hit.distance) { hit = h; any = true; }
-            return any;
-        }
-        public static bool Raycast(Ray ray) => Raycast(ray, out _);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(new Ray(origin, direction), out _, maxDistance);
-        public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            var list = new List<RaycastHit>();
-            foreach (var g in EngineHost.AllObjects())
-                if (g.activeInHierarchy)
-                    foreach (var c in g.GetComponents<Collider>())
-                        if (c.Raycast(ray, out var h, maxDistance)) list.Add(h);
-            return list.ToArray();
-        }
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-    }
-
     /// <summary>
     /// Records the state it is told to play and sends the animation events the object file
     /// declares for that state: events="State:Method:seconds[;State:Method:seconds]"; state="S"
@@ -336,17 +209,13 @@ namespace UnityEngine
         [SerializeField] string events = "";
         [SerializeField] string state = "";
         string current = "";
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         [NonSerialized] int playId;
-        public float speed = 1f;
 
+        /// <summary>The state last played.</summary>
         public string currentState => current;
+
         internal void PlayDefault() { if (!string.IsNullOrEmpty(state)) Play(state, 0, 0f); }
 
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             current = stateName;
@@ -366,40 +235,9 @@ namespace UnityEngine
                 });
             }
         }
-        public void CrossFade(string stateName, float t) => Play(stateName);
-        public void SetTrigger(string n) { bools[n] = true; }
-        public void ResetTrigger(string n) { bools[n] = false; }
-        public void SetBool(string n, bool v) { bools[n] = v; }
-        public bool GetBool(string n) => bools.TryGetValue(n, out var v) && v;
-        public void SetFloat(string n, float v) { floats[n] = v; }
-        public float GetFloat(string n) => floats.TryGetValue(n, out var v) ? v : 0;
-        public void SetInteger(string n, int v) { ints[n] = v; }
-        public int GetInteger(string n) => ints.TryGetValue(n, out var v) ? v : 0;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo(current);
     }
 
-    public struct AnimatorStateInfo
-    {
-        readonly string stateName;
-        internal AnimatorStateInfo(string s) { stateName = s; }
-        public bool IsName(string name) => stateName == name;
-        public float normalizedTime => 0;
-    }
-
-    public class Animation : Behaviour
-    {
-        public bool Play() => true;
-        public bool Play(string n) => true;
-        public bool isPlaying => false;
-    }
-
-    public class AudioClip : Object
-    {
-        public float length => 1f;
-        public int samples => 44100;
-        public int frequency => 44100;
-        public int channels => 1;
-    }
+    public class AudioClip : Object { }
 
     /// <summary>Plays nothing; prints one line per play and stop with the clip's name and volume.</summary>
     public class AudioSource : Behaviour
@@ -407,49 +245,19 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake = true;
-        public bool mute;
-        public float pitch = 1f;
-        public float time;
         [NonSerialized] bool playing;
-        public bool isPlaying => playing && !loopEnded();
-        double endTime;
-        bool loopEnded() => !loop && EngineHost.gameTime >= endTime;
 
-        public void Play() { Play(0); }
-        public void Play(ulong delay)
+        public void Play()
         {
-            playing = true; endTime = EngineHost.gameTime + (clip != null ? clip.length : 0);
+            playing = true;
             EngineHost.Print("[sound] play " + ClipName(clip) + " volume " + Vol(volume) + (loop ? " loop" : ""));
-        }
-        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
-        public void PlayOneShot(AudioClip c, float volumeScale)
-        {
-            EngineHost.Print("[sound] play " + ClipName(c) + " volume " + Vol(volume * volumeScale));
         }
         public void Stop()
         {
             if (playing) EngineHost.Print("[sound] stop " + ClipName(clip) + " volume " + Vol(volume));
             playing = false;
         }
-        public void Pause() { playing = false; }
-        public void UnPause() { playing = true; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) => EngineHost.Print("[sound] play " + ClipName(c) + " volume 1");
         static string ClipName(AudioClip c) => c == null ? "(none)" : c.name;
         static string Vol(float v) => v.ToString("0.##", CultureInfo.InvariantCulture);
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
-    public class Light : Behaviour
-    {
-        public float intensity = 1;
-        public Color color = Color.white;
-        public float range = 10;
-        public float spotAngle = 30;
     }
 }

@@ -2,10 +2,10 @@
 // tests call:
 //   EngineHost.Reset()                  destroy every object, clear the engine's statics, time 0
 //   EngineHost.LoadScene("test")        build Scenes/<name>.xml now (roots not kept are destroyed)
-//   EngineHost.RunFrames(n) / RunSeconds(s)   run frames of fixed Time.deltaTime (1/30 s)
+//   EngineHost.RunFrame() / RunFrames(n) / RunSeconds(s)   run frames of fixed Time.deltaTime (1/30 s)
 //   EngineHost.Output                   where printed lines go (Debug.Log, sounds, URLs); Console.Out when null
-// Each frame: pending Starts, Update, Invoke timers and animation events, coroutines, UniRx timers
-// and observers, LateUpdate, OnWillRenderObject (Camera.current = main camera) on active objects
+// Each frame: pending Starts, Update, animation events, coroutines, UniRx timers
+// and observers, OnWillRenderObject (Camera.current = main camera) on active objects
 // with a Renderer, then the destroys that are due, then a requested scene load.
 using System;
 using System.Collections;
@@ -21,10 +21,7 @@ namespace UnityEngine
     {
         public const float DeltaTime = 1f / 30f;
         internal static double gameTime;
-        internal static double sceneLoadTime;
         internal static int frameCount;
-        internal static string activeScene = "";
-        internal static bool quitRequested;
 
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -33,19 +30,10 @@ namespace UnityEngine
         static readonly List<Scheduled> scheduled = new List<Scheduled>();
         static string pendingScene;
 
-        class Scheduled
-        {
-            public double due; public double repeat = -1; public Action action;
-            public MonoBehaviour owner; public string name; public bool cancelled;
-        }
+        class Scheduled { public double due; public Action action; }
 
         /// <summary>Where printed lines go; Console.Out when null.</summary>
         public static TextWriter Output { get; set; }
-        /// <summary>True once Application.Quit was called.</summary>
-        public static bool QuitRequested => quitRequested;
-        /// <summary>The name of the last scene loaded.</summary>
-        public static string ActiveScene => activeScene;
-        public static float GameTime => (float)gameTime;
         /// <summary>The root objects of the scene and those kept across scenes, in order.</summary>
         public static GameObject[] RootObjects() => Roots().ToArray();
 
@@ -75,10 +63,10 @@ namespace UnityEngine
             foreach (var g in roots.ToArray()) MarkDestroyed(g);
             roots.Clear(); coroutines.Clear(); pendingDestroys.Clear(); pendingStart.Clear(); scheduled.Clear();
             pendingScene = null;
-            gameTime = 0; sceneLoadTime = 0; frameCount = 0; activeScene = ""; quitRequested = false;
+            gameTime = 0; frameCount = 0;
             Resources.cache.Clear();
             PlayerPrefs.Forget();
-            Input.keysDown.Clear(); Input.keysHeld.Clear(); Input.buttonsDown.Clear(); Input.buttonsHeld.Clear(); Input.buttonsUp.Clear();
+            Input.keysDown.Clear();
             Input.acceleration = new Vector3(0, 0, -1); Input.mousePosition = Vector3.zero;
             Camera.current = null;
             UniRx.MainThreadDispatcher.ResetAll();
@@ -101,10 +89,9 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded: no " + file);
                 return;
             }
+            ProcessDestroys(); // as in Unity, the requesting frame's destroys are done before the load
             foreach (var g in roots.ToArray()) if (!g.keepOnLoad) DestroyNow(g);
             pendingDestroys.RemoveAll(p => Object.IsNull(p.obj));
-            activeScene = name;
-            sceneLoadTime = gameTime;
             var built = ObjectFile.LoadScene(file);
             foreach (var g in built) AddRoot(g);
             foreach (var g in built) if (g.activeInHierarchy) Activate(g);
@@ -132,8 +119,6 @@ namespace UnityEngine
                 RunScheduled();
                 RunCoroutines();
                 UniRx.MainThreadDispatcher.Tick();
-                foreach (var mb in Behaviours())
-                    if (mb.started && mb.isActiveAndEnabled) Message(mb, "LateUpdate");
                 Camera.current = Camera.main;
                 foreach (var g in AllObjects())
                 {
@@ -349,7 +334,7 @@ namespace UnityEngine
         {
             if (t == typeof(Transform) || t == typeof(RectTransform)) return g.tr;
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && g.GetComponent(req) == null) AddComponent(g, req, lifecycle);
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = g;
@@ -407,7 +392,6 @@ namespace UnityEngine
                     if (mb.onEnableDone) { mb.onEnableDone = false; Message(mb, "OnDisable"); }
                     if (mb.awoken) Message(mb, "OnDestroy");
                     coroutines.RemoveAll(co => co.owner == mb);
-                    scheduled.RemoveAll(s => s.owner == mb);
                 }
                 c.destroyed = true;
                 c.go?.components.Remove(c);
@@ -425,7 +409,6 @@ namespace UnityEngine
             foreach (var c in g.components) c.destroyed = true;
             g.destroyed = true;
             coroutines.RemoveAll(co => co.owner.go == g);
-            scheduled.RemoveAll(s => s.owner != null && s.owner.go == g);
             pendingStart.RemoveAll(mb => mb.go == g);
         }
 
@@ -493,7 +476,7 @@ namespace UnityEngine
                 Debug.LogError("BroadcastMessage " + name + " has no receiver!");
         }
 
-        // ---------- coroutines, Invoke, timers ----------
+        // ---------- coroutines, timers ----------
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -523,7 +506,6 @@ namespace UnityEngine
                 case WaitForSeconds w: co.waitUntil = gameTime + w.seconds; co.waitFor = w; break;
                 case Coroutine c: co.waitFor = c; break;
                 case WWW w: co.waitFor = w; break;
-                case CustomYieldInstruction cy: co.waitFor = cy; break;
                 case IEnumerator e: co.waitFor = StartCoroutine(co.owner, e); break;
                 default: co.waitFor = null; break;
             }
@@ -536,7 +518,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return gameTime >= co.waitUntil - 1e-6;
                 case Coroutine c: return c.done;
                 case WWW w: return w.isDone;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 default: return true;
             }
         }
@@ -551,36 +532,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine c, IEnumerator routine)
-        {
-            foreach (var co in coroutines.ToArray())
-                if (co.owner == owner && (co == c || (routine != null && co.routine == routine))) { co.done = true; coroutines.Remove(co); }
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
-        {
-            foreach (var co in coroutines.ToArray())
-                if (co.owner == owner && (methodName == null || co.routine.GetType().Name.Contains("<" + methodName + ">")))
-                { co.done = true; coroutines.Remove(co); }
-        }
-
-        internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat)
-        {
-            var m = FindMethod(owner.GetType(), name);
-            if (m == null) { Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called."); return; }
-            scheduled.Add(new Scheduled
-            {
-                due = gameTime + time, repeat = repeat, owner = owner, name = name,
-                action = () => { if (owner.isActiveAndEnabled || owner.gameObject.activeInHierarchy) m.Invoke(owner, null); }
-            });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name) =>
-            scheduled.RemoveAll(s => s.owner == owner && (name == null || s.name == name));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-            scheduled.Any(s => s.owner == owner && s.name == name);
-
         /// <summary>An engine timer in game time (animation events).</summary>
         internal static void Schedule(double seconds, Action action) =>
             scheduled.Add(new Scheduled { due = gameTime + seconds, action = action });
@@ -589,9 +540,8 @@ namespace UnityEngine
         {
             foreach (var s in scheduled.ToArray())
             {
-                if (s.cancelled || gameTime < s.due - 1e-6) continue;
-                if (s.owner != null && s.owner.destroyed) { scheduled.Remove(s); continue; }
-                if (s.repeat > 0) s.due += s.repeat; else scheduled.Remove(s);
+                if (gameTime < s.due - 1e-6) continue;
+                scheduled.Remove(s);
                 Call(s.action);
             }
         }
@@ -632,7 +582,7 @@ namespace UnityEngine
         {
             var g = new GameObject(src.name, false, src.tr is RectTransform)
             {
-                tag = src.tag, layer = src.layer, selfActive = src.selfActive
+                tag = src.tag, selfActive = src.selfActive
             };
             map[src] = g; map[src.tr] = g.tr;
             foreach (var c in src.components)

@@ -8,10 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     /// <summary>A call set in an object file: "path:Method[:argument]" on the object at path.</summary>
     [Serializable]
     public class PersistentCall
@@ -46,150 +42,63 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
-        public int GetPersistentEventCount() => persistentCalls.Count;
-        public string GetPersistentMethodName(int i) => persistentCalls[i].method;
-        public Object GetPersistentTarget(int i) => persistentCalls[i].target;
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             foreach (var p in persistentCalls.ToArray()) p.Invoke(null, false);
-            foreach (var l in listeners.ToArray()) EngineHost.Call(() => l());
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg)
         {
             foreach (var p in persistentCalls.ToArray()) p.Invoke(arg, true);
-            foreach (var l in listeners.ToArray()) EngineHost.Call(() => l(arg));
         }
     }
-}
-
-namespace UnityEngine.EventSystems
-{
-    public class UIBehaviour : MonoBehaviour { }
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-        public bool IsPointerOverGameObject() => false;
-    }
-    public class PointerEventData
-    {
-        public Vector2 position;
-    }
-    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
 {
     using UnityEngine.Events;
-    using UnityEngine.EventSystems;
 
-    public class Graphic : UIBehaviour
+    public class Graphic : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget = true;
-        public Material material { get; set; }
-        public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
         /// <summary>Builds the mesh to draw; nothing is drawn here, so it is never called.</summary>
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) { color = target; }
     }
 
     /// <summary>The vertices a Graphic would draw.</summary>
     public class VertexHelper : IDisposable
     {
         readonly List<Vector3> verts = new List<Vector3>();
-        readonly List<int> indices = new List<int>();
-        public int currentVertCount => verts.Count;
-        public int currentIndexCount => indices.Count;
-        public void Clear() { verts.Clear(); indices.Clear(); }
-        public void AddVert(Vector3 position, Color color, Vector2 uv0) => verts.Add(position);
-        public void AddTriangle(int a, int b, int c) { indices.Add(a); indices.Add(b); indices.Add(c); }
+        public void Clear() => verts.Clear();
         public void Dispose() { }
     }
 
-    public class MaskableGraphic : Graphic
+    public class Image : Graphic
     {
-        public bool maskable = true;
-    }
-
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => m_Sprite; set => m_Sprite = value; }
-        public Type type = Type.Simple;
-        public FillMethod fillMethod;
-        public float fillAmount = 1;
-        public bool preserveAspect;
-        public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
-    }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class Font : Object { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
-        public Font font;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public float lineSpacing = 1;
     }
 
-    public class Outline : MonoBehaviour { public Color effectColor; }
-    public class Shadow : MonoBehaviour { public Color effectColor; }
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight, minWidth, minHeight; }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class VerticalLayoutGroup : UIBehaviour { public float spacing; }
-    public class HorizontalLayoutGroup : UIBehaviour { public float spacing; }
-    public class GridLayoutGroup : UIBehaviour { public Vector2 cellSize, spacing; }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; }
-    public class GraphicRaycaster : UIBehaviour { }
-
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic;
-        public virtual bool IsInteractable() => m_Interactable;
-        public void Select() { }
     }
 
     public class Button : Selectable
@@ -200,7 +109,7 @@ namespace UnityEngine.UI
         /// <summary>A click as the user makes it: only when active, enabled and interactable.</summary>
         public void Press()
         {
-            if (!isActiveAndEnabled || !IsInteractable()) return;
+            if (!isActiveAndEnabled || !interactable) return;
             m_OnClick.Invoke();
         }
     }
@@ -211,7 +120,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
 
         public ToggleGroup group
         {
@@ -237,7 +145,7 @@ namespace UnityEngine.UI
             m_IsOn = value;
             if (m_Group != null && isActiveAndEnabled)
             {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.m_AllowSwitchOff))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
@@ -252,47 +160,27 @@ namespace UnityEngine.UI
         /// <summary>A click as the user makes it: flips isOn when active, enabled and interactable.</summary>
         public void Press()
         {
-            if (!isActiveAndEnabled || !IsInteractable()) return;
+            if (!isActiveAndEnabled || !interactable) return;
             isOn = !isOn;
         }
     }
 
-    public class ToggleGroup : UIBehaviour
+    public class ToggleGroup : MonoBehaviour
     {
-        [SerializeField] bool m_AllowSwitchOff;
+        [SerializeField] internal bool m_AllowSwitchOff;
         [NonSerialized] readonly List<Toggle> toggles = new List<Toggle>();
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
 
         internal void RegisterToggle(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
         internal void UnregisterToggle(Toggle t) => toggles.Remove(t);
-        public void NotifyToggleOn(Toggle toggle)
+        internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (var t in toggles.ToArray())
                 if (t != toggle) t.isOn = false;
         }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
+        internal bool AnyTogglesOn() => toggles.Any(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn).ToArray();
-        public void SetAllTogglesOff() { bool a = m_AllowSwitchOff; m_AllowSwitchOff = true; foreach (var t in toggles.ToArray()) t.isOn = false; m_AllowSwitchOff = a; }
     }
 
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public float value, minValue, maxValue = 1;
-        public SliderEvent onValueChanged = new SliderEvent();
-    }
-
-    public class Scrollbar : Selectable { public float value; }
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-        public Vector2 normalizedPosition;
-        public float verticalNormalizedPosition, horizontalNormalizedPosition;
-        public bool horizontal, vertical = true;
-    }
-
-    public class InputField : Selectable
-    {
-        public string text = "";
-    }
+    /// <summary>A scrolling list; it scrolls nothing here.</summary>
+    public class ScrollRect : MonoBehaviour { }
 }
