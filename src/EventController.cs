@@ -462,11 +462,11 @@ public class EventController : MonoBehaviour
 						}
 				} else {
 						// TEXT_ messages: "not" holds the message (100); otherwise it hides after
-						// the countdown. Here timeleft is not reset, so the first second may run
-						// short.
+						// the countdown.
 						if (other.Equals ("not")) {
 								msg_sec = 100;
 						} else {
+								timeleft = 1f;
 								msg_sec = 3;
 						}
 				}
@@ -1285,7 +1285,10 @@ public class EventController : MonoBehaviour
 						iTween.ShakePosition (GameObject.Find ("CameraObject/Main Camera"), iTween.Hash ("x", 0.5f, "y", 0.5f, "time", f));
 						// Vibration fires alongside the shake, or is skipped if off; the script
 						// waits for the shake time f before going on.
-						StartVibrate ("1");
+						if (GameData.GetInstance ().IsVIBRATE) {
+								Handheld.Vibrate ();
+								VibrateScript.vibrate (1);
+						}
 
 						Observable.Timer (System.TimeSpan.FromSeconds (f)).Subscribe (_ => {
 								SetEventNo ();

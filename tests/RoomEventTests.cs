@@ -159,7 +159,9 @@ public class RoomEventTests
         Assert.True(Texture == "lobby_dark" && Shown("BLACK") && Shown("BLACK_IN") && !lines.Contains("[vibrate]"));
         game.Run("wait 0.1");
         Assert.True(Cam.eulerAngles.y > 90f);
-        game.Run("wait 0.5");                                   // after BLACK_IN's half second: shake, then the end resets the camera
+        game.Run("wait 0.5");                                   // BLACK_IN's half second, then the shake's
+        Assert.False(Data.CanTouchFlg);
+        game.Run("wait 0.6");                                   // then the end resets the camera
         Assert.True(Fov == 60f && Near(Cam.eulerAngles.x, 0f) && Data.CanTouchFlg);
     }
 
@@ -256,9 +258,9 @@ public class RoomEventTests
         game.Run("click Canvas/Message");
         Assert.Null(Message);
         game = Enter("SCENE_LOBBY");
-        game.Run("tap TEXT_LOBBY_SIGN", "wait 1.5");                  // TEXT_: its first second may run short
+        game.Run("tap TEXT_LOBBY_SIGN", "wait 2.8");                  // TEXT_: 3 s
         Assert.Equal("受付の看板だ", Message);
-        game.Run("wait 1.6");
+        game.Run("wait 0.4");
         Assert.Null(Message);
     }
 }

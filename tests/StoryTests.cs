@@ -21,7 +21,7 @@ public class StoryTests
         before?.Invoke(GameData.GetInstance());
         GlobalObject.LoadLevelWithString("test", "game");
         string root = "FullImgCanvas/TOUCH_" + which + "(Clone)";
-        game.Run("wait 1", "click FullImgCanvas/TOUCH_FRIEND(Clone)/EVENT_" + which, "wait 1", "click " + root + "/Tap");
+        game.Run("wait 1.5", "click FullImgCanvas/TOUCH_FRIEND(Clone)/EVENT_" + which, "wait 1", "click " + root + "/Tap");
         if (which == "ED_BEST") game.Run("click " + root + "/Tap", "wait 6");
         else game.Run("wait 3");
         Assert.True(GameObject.Find(root + "/Recode") != null);
