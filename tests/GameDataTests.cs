@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,13 +7,6 @@ using Xunit;
 public class GameDataTests
 {
     private static readonly DateTime AdTime = new DateTime(2020, 1, 2, 3, 4, 5);
-
-    /// <summary>The next start of the app: the singleton is dropped and the save read again.</summary>
-    private static GameData Restart()
-    {
-        typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        return GameData.GetInstance();
-    }
 
     [Fact]
     public void UnknownKeysAnswerEmpty()
@@ -93,9 +85,10 @@ public class GameDataTests
         gd.IsBGM = false;
         gd.ADsTime = AdTime;
         gd.SetAchievement("20");
-        gd.CanTouchFlg = false;
+        gd.IsAds = true;
 
-        gd = Restart();
+        GameFixture.Restart();
+        gd = GameData.GetInstance();
 
         Assert.Equal("WC", gd.GetNowPlaceKey());
         Assert.True(gd.GetEventFlg("FLG_LAMP_KEY") && gd.GetArchive("archive_diary_2") && gd.IsAchievement("20"));
@@ -103,7 +96,7 @@ public class GameDataTests
         Assert.Equal(GameData.FIRST_FREE_MAGATAMA + 2, gd.GetAllMagatama());
         Assert.False(gd.IsBGM);
         Assert.Equal(AdTime, gd.ADsTime);
-        Assert.True(gd.CanTouchFlg);
+        Assert.False(gd.IsAds);
     }
 
     [Fact]

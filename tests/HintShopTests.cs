@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,21 +8,6 @@ using Xunit;
 public class HintShopTests
 {
     const string Pop = "Canvas/HintPop";
-
-    /// <summary>A fresh game continued in a saved room, the way the game reloads ("test" with "game").</summary>
-    static CommandRunner Enter(string scene, Action<GameData> setup = null)
-    {
-        var game = GameFixture.Start();
-        // The billing plug-in's events are static: a fresh app has none of an earlier game's handlers.
-        foreach (var e in new[] { "ActionBillingSetupFinished", "ActionRetrieveProducsFinished", "ActionProductPurchased", "ActionProductConsumed" })
-            typeof(AndroidInAppPurchaseManager).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        GameData.GetInstance().SceneString = scene;
-        setup?.Invoke(GameData.GetInstance());
-        UnityEngine.Object.DestroyImmediate(GameObject.Find("MainThreadDispatcher"));
-        GlobalObject.LoadLevelWithString("test", "game");
-        game.Run("wait 1");
-        return game;
-    }
 
     static bool Active(string path) => GameObject.Find(path) != null;
     static string Text(CommandRunner game, string path) =>
@@ -35,7 +19,8 @@ public class HintShopTests
     [Fact]
     public void HintButtonListsTheRowsOfThisPlace()
     {
-        var game = Enter("SCENE_LOBBY", d => d.SetHintRelease("1"));
+        var game = GameFixture.Continue("SCENE_LOBBY");
+        GameData.GetInstance().SetHintRelease("1");
         game.Run("click Canvas/Header/HintBtn", "wait 1");
         Assert.Equal(new[] { Pop + "/List/HintList/Content/1 sprite=hint_cleared interactable=true",
                              Pop + "/List/HintList/Content/2 sprite=hint_thinking interactable=true" }, Rows(game));
@@ -48,7 +33,10 @@ public class HintShopTests
     [Fact]
     public void BuyingTheLastHintSpendsFreeMagatamaFirstShowsItAndSubmitsAchievement13()
     {
-        var game = Enter("SCENE_LOBBY", d => { d.AddPayMagatama(1); foreach (var no in new[] { "1", "3", "4", "5" }) d.SetHintRelease(no); });
+        var game = GameFixture.Continue("SCENE_LOBBY");
+        var d = GameData.GetInstance();
+        d.AddPayMagatama(1);
+        foreach (var no in new[] { "1", "3", "4", "5" }) d.SetHintRelease(no);
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/List/HintList/Content/2");
         Assert.Equal(Pop + "/MagatamaPop/Count text=\"×1\"", Text(game, Pop + "/MagatamaPop/Count"));
         game.Run("click " + Pop + "/MagatamaPop/Select/Yes");
@@ -68,7 +56,7 @@ public class HintShopTests
     [Fact]
     public void ShopShowsPricesAndFirstMakesAnAccount()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/List/StoreBtn");
         Assert.False(Active(Pop + "/List"));
         for (int i = 1; i <= 5; i++)
@@ -82,7 +70,7 @@ public class HintShopTests
     [Fact]
     public void RewardVideoAddsOneAndAdsComeBackAfter900Seconds()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1");
         Assert.True(Active("Canvas/Header/Ads") && Active(Pop + "/Ads"));
         game.Run("click " + Pop + "/Ads");
@@ -115,7 +103,7 @@ public class HintShopTests
     [Fact]
     public void MagatamaCounterFollowsTheTotal()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1");
         Assert.Equal(Pop + "/Magatama text=\"3\"", Text(game, Pop + "/Magatama"));
         game.Run("click " + Pop + "/Ads");
@@ -129,7 +117,7 @@ public class HintShopTests
     [Fact]
     public void HintFilterFollowsSceneFlagAndEquippedItem()
     {
-        var game = Enter("SCENE_STAFF_ROOM_DOOR");
+        var game = GameFixture.Continue("SCENE_STAFF_ROOM_DOOR");
         Func<string> names = () =>
         {
             game.Run("click Canvas/Header/HintBtn", "wait 1");
@@ -153,7 +141,8 @@ public class HintShopTests
     [Fact]
     public void TooFewMagatamaOffersTheShop()
     {
-        var game = Enter("SCENE_LOBBY", d => d.ReduceMagatama(3));
+        var game = GameFixture.Continue("SCENE_LOBBY");
+        GameData.GetInstance().ReduceMagatama(3);
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/List/HintList/Content/2");
         Assert.False(Active(Pop + "/MagatamaPop/Select"));
         game.Run("click " + Pop + "/MagatamaPop/Shop/Store");
@@ -165,7 +154,7 @@ public class HintShopTests
     [Fact]
     public void UnpaidPurchaseAddsNothing()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/Shop/1", "wait 1");
         var lines = game.Run("click " + Pop + "/Shop/1", "wait 1");
         Assert.Contains("Billing: no payment on this machine, mueitou_magatama_5 not bought", lines);
@@ -176,7 +165,7 @@ public class HintShopTests
     [Fact]
     public void PaidPurchaseIsConsumedRecordedAndAdded()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/Shop/3", "wait 1");
         AndroidInAppPurchaseManager.MarkNextPurchasePaid();
         game.Run("click " + Pop + "/Shop/3", "wait 1");
@@ -189,7 +178,7 @@ public class HintShopTests
     [Fact]
     public void PurchaseTheServerRefusesAddsNothing()
     {
-        var game = Enter("SCENE_LOBBY");
+        var game = GameFixture.Continue("SCENE_LOBBY");
         PlayerPrefs.SetString("user_id", "no-such-user");
         game.Run("click Canvas/Header/HintBtn", "wait 1");
         AndroidInAppPurchaseManager.MarkNextPurchasePaid();

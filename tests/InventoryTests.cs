@@ -6,19 +6,6 @@ using Xunit;
 /// <summary>Issue 10: the header popups, the item popup (use and combine) and the records.</summary>
 public class InventoryTests
 {
-    /// <summary>A saved game in a room, continued: the items held and flags set, then "test" loaded as "game".</summary>
-    internal static CommandRunner Enter(string scene, string[] items, params string[] flags)
-    {
-        var game = GameFixture.Start();
-        var gd = GameData.GetInstance();
-        gd.SceneString = scene;
-        foreach (var i in items) gd.SetItemGet(i);
-        foreach (var f in flags) gd.SetEventFlg(f);
-        GlobalObject.getInstance().StringParam = "game";
-        game.Run("load test", "wait 1");
-        return game;
-    }
-
     static GameObject Find(string path) => GameObject.Find(path);
     static string TextOf(string path) => Find(path).GetComponent<Text>().text;
     static bool Shown(string path) => Find(path) != null;
@@ -28,7 +15,7 @@ public class InventoryTests
     [Fact]
     public void HeaderButtonsOpenSwapAndClosePopups()
     {
-        var game = Enter("SCENE_HOSPITAL_ROOM", new string[0], "FLG_EXAMINATION_DOOR_OPEN");
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", "FLG_EXAMINATION_DOOR_OPEN");
         var gd = GameData.GetInstance();
         gd.IsDisplayAdsPop = true;
         game.Run("click Canvas/Header/ItemBtn");
@@ -58,7 +45,7 @@ public class InventoryTests
     [Fact]
     public void ItemsShowSelectUseAndReopenSelected()
     {
-        var game = Enter("SCENE_HOSPITAL_ROOM", new[] { "item_lamp_key", "item_box_key" }.Concat(Pair).ToArray());
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", new[] { "item_lamp_key", "item_box_key" }.Concat(Pair).ToArray());
         game.Run("click Canvas/Header/ItemBtn");
         var icons = Find(Pop + "ItemListBack").transform.Cast<Transform>().ToList();
         Assert.Equal(new[] { "item_staffroom_key", "item_lamp_key", "item_box_key", "item_scissors", "item_bandage_roll", "item_bandage" }, icons.Select(t => t.name));
@@ -90,7 +77,7 @@ public class InventoryTests
     [Fact]
     public void UseOutsideItsPlaceOnlyEquips()
     {
-        var game = Enter("SCENE_WC", Pair);
+        var game = GameFixture.Continue("SCENE_WC", Pair);
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_bandage", "click " + Pop + "ItemBtn/Use", "wait 0.2");
         Assert.Equal("item_bandage", GameData.GetInstance().SetItem);
         Assert.False(Shown("Canvas/Message"));
@@ -100,7 +87,7 @@ public class InventoryTests
     [Fact]
     public void CombiningMakesTheNewItem()
     {
-        var game = Enter("SCENE_HOSPITAL_ROOM", Pair.Take(3).ToArray());
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", Pair.Take(3).ToArray());
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_scissors", "click " + Pop + "ItemBtn/Match");
         Assert.Equal("はさみ", TextOf(Pop + "MatchDetail/Before/Text"));
         Assert.Equal("item_back", Find(Pop + "ItemBtn/Use").GetComponent<Image>().sprite.name);
@@ -120,7 +107,7 @@ public class InventoryTests
     [Fact]
     public void CombineBranches()
     {
-        var game = Enter("SCENE_HOSPITAL_ROOM", Pair);
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", Pair);
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_scissors", "click " + Pop + "ItemBtn/Match");
         var fail = Find(Pop + "MatchDetail/Text").GetComponent<Text>();
         // The base itself as partner clears the pick.
@@ -143,7 +130,7 @@ public class InventoryTests
     [Fact]
     public void ArchiveButtonOpensAndClosesRecords()
     {
-        var game = Enter("SCENE_HOSPITAL_ROOM", new string[0]);
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM");
         game.Run("click Canvas/Header/ArchiveBtn");
         Assert.True(Shown("Canvas/ArchivePop"));
         Assert.False(Shown("Canvas/AdsPop(Clone)"));   // not before FLG_EXAMINATION_DOOR_OPEN

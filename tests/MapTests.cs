@@ -12,7 +12,7 @@ public class MapTests
     [Fact]
     public void MapOpensOnTheCurrentFloorAndTurnsRound()
     {
-        var game = InventoryTests.Enter("SCENE_EXAMINATION_ROOM", new string[0], "FLG_STAFF_ROOM_MAP");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM", "FLG_STAFF_ROOM_MAP");
         game.Run("click Canvas/Header/MapButton");
         Assert.False(Clickable("Canvas/MapPop/MAP_F1/ExaminationRoom"));
         Assert.True(Clickable("Canvas/MapPop/MAP_F1/Lobby"));
@@ -38,7 +38,7 @@ public class MapTests
     [Fact]
     public void PlaceButtonMovesThere()
     {
-        var game = InventoryTests.Enter("SCENE_EXAMINATION_ROOM", new string[0], "FLG_STAFF_ROOM_MAP");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM", "FLG_STAFF_ROOM_MAP");
         var lines = game.Run("click Canvas/Header/MapButton", "click Canvas/MapPop/MAP_F1/Lobby", "wait 0.1");
         Assert.Contains("[sound] play 28 volume 1", lines);
         Assert.Equal("SCENE_LOBBY", GameData.GetInstance().SceneString);
@@ -49,7 +49,7 @@ public class MapTests
     [Fact]
     public void SceneChoiceAndFirstPlace()
     {
-        var game = InventoryTests.Enter("SCENE_EXAMINATION_ROOM", new string[0], "FLG_STAFF_ROOM_MAP");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM", "FLG_STAFF_ROOM_MAP");
         var gd = GameData.GetInstance();
         // Without the key the staff room is its door; the first place chosen stays DiagnosisPlace.
         game.Run("click Canvas/Header/MapButton", "click Canvas/MapPop/MAP_F1/StaffRoom", "wait 0.1");

@@ -6,23 +6,8 @@ using Xunit;
 /// <summary>Issue 9: entering rooms, tapping their objects, the event rows and TEXT_ messages (the Lobby, 3D, and the staff room door, 2D).</summary>
 public class RoomEventTests
 {
-    /// <summary>A saved game continued in a room: state set up as saved, then "test" loaded as "game".</summary>
-    static CommandRunner Enter(string scene, string setup = "")
-    {
-        var game = GameFixture.Start();
-        var dispatcher = GameObject.Find("MainThreadDispatcher"); // the title's timers, dropped as LOAD_SCENE does
-        if (dispatcher != null) Object.Destroy(dispatcher);
-        game.Run("wait 0.04");
-        var gd = GameData.GetInstance();
-        gd.SceneString = scene;
-        foreach (var s in setup.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
-            if (s.StartsWith("item_")) gd.SetItemGet(s);
-            else if (s.StartsWith("set:")) gd.SetItem = s.Substring(4);
-            else gd.SetEventFlg(s);
-        GlobalObject.getInstance().StringParam = "game";
-        game.Run("load test", "wait 0.1");
-        return game;
-    }
+    /// <summary>A saved game continued in a room with these space-separated held entries.</summary>
+    static CommandRunner Enter(string scene, string setup = "") => GameFixture.Continue(scene, setup.Split(' ', System.StringSplitOptions.RemoveEmptyEntries));
 
     static GameObject Find(string path) => GameObject.Find(path);
     static bool Shown(string path) => Find(path) != null;

@@ -6,18 +6,6 @@ using Xunit;
 /// <summary>Issue 13: random scares, the resume orb, the puzzles and the event prefabs' actions.</summary>
 public class ScarePuzzleTests
 {
-    /// <summary>A saved game in a room with these flags (archive_ keys are held records), continued.</summary>
-    static CommandRunner Enter(string scene, params string[] flags)
-    {
-        var game = GameFixture.Start();
-        Gd.SceneString = scene;
-        foreach (var f in flags)
-            if (f.StartsWith("archive_")) Gd.SetArchiveGet(f); else Gd.SetEventFlg(f);
-        GlobalObject.getInstance().StringParam = "game";
-        game.Run("load test", "wait 1");
-        return game;
-    }
-
     static GameData Gd => GameData.GetInstance();
     static GameObject Go(string path) => GameObject.Find(path);
     static bool Shown(string path) => Go(path) != null;
@@ -47,7 +35,7 @@ public class ScarePuzzleTests
     [Fact]
     public void RandomScareIsTheMailElsewhereAndTheBlindfoldInTheWc()
     {
-        var game = Enter("SCENE_EXAMINATION_ROOM");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM");
         game.Run("wait 59");
         Assert.False(Shown("MAIL"));
         Assert.Contains("[vibrate]", game.Run("wait 92"));
@@ -64,7 +52,7 @@ public class ScarePuzzleTests
         game.Run("click MAIL/CloseBtn", "load test", "wait 1", "click Canvas/Header/ItemBtn", "wait 151");
         Assert.False(Shown("MAIL"));
 
-        game = Enter("SCENE_WC");
+        game = GameFixture.Continue("SCENE_WC");
         int t = 1;
         while (!Shown("BLINDFOLD") && t < 152) { game.Run("wait 1"); t++; }
         Assert.InRange(t, 60, 151);
@@ -77,7 +65,7 @@ public class ScarePuzzleTests
     [Fact]
     public void ResumeShowsAnOrbThatATapOrItsEndRemoves()
     {
-        var game = Enter("SCENE_EXAMINATION_ROOM");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM");
         game.Run(Resume, Resume);
         Assert.Single(Object.FindObjectsOfType<OrbScript>());
         game.Run("click ORB/Screen");
@@ -91,14 +79,14 @@ public class ScarePuzzleTests
         Assert.False(Shown("ORB") || Gd.IsAds);
         game.Run("click Canvas/Header/ItemBtn", Resume);
         Assert.False(Shown("ORB"));
-        Enter("SCENE_FRIEND").Run(Resume);
+        GameFixture.Continue("SCENE_FRIEND").Run(Resume);
         Assert.False(Shown("ORB"));
     }
 
     [Fact]
     public void BoxLockOpensOnTheCombinationWithAllDiaries()
     {
-        var game = Enter("SCENE_EXAMINATION_ROOM", Enumerable.Range(1, 6).Select(i => "archive_diary_" + i).ToArray());
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM", Enumerable.Range(1, 6).Select(i => "archive_diary_" + i).ToArray());
         game.Run("tap EVENT_DESK_BOX");
         PressBox(game, Combination);
         Assert.True(Gd.GetEventFlg("FLG_EXAMINATION_CLEAR_DESK_BOX_KEY") && !Shown(Box + "Back"));
@@ -113,7 +101,7 @@ public class ScarePuzzleTests
     [Fact]
     public void XControlPanelReleasesTheKeyOn472WithTheMannequin()
     {
-        var game = Enter("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON", "FLG_MANNEQUIN_PUT");
+        var game = GameFixture.Continue("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON", "FLG_MANNEQUIN_PUT");
         game.Run("tap EVENT_X_CONTROLL");
         Turn(game, 4, 7, 2);
         game.Run("click " + X + "SetBtn");
@@ -125,7 +113,7 @@ public class ScarePuzzleTests
     [Fact]
     public void LampFallsAfterTheThirdSwing()
     {
-        var game = Enter("SCENE_OPE_ROOM");
+        var game = GameFixture.Continue("SCENE_OPE_ROOM");
         Assert.True(Shown("View/Lamp") && Gd.CanTouchFlg);
         game.Run("tilt -1", "wait 1.5", "tilt 1", "wait 1.5");
         Assert.False(Gd.GetEventFlg("FLG_LAMP_KEY"));
@@ -137,14 +125,14 @@ public class ScarePuzzleTests
         Assert.True(Gd.GetItem("item_lamp_key") && Gd.IsAchievement("10") && Gd.CanTouchFlg);
         Assert.DoesNotContain(game.Run("key space", "wait 1"), l => l.Contains("PREFAB_LAMP_FALL"));
 
-        Enter("SCENE_OPE_ROOM").Run("key space");
+        GameFixture.Continue("SCENE_OPE_ROOM").Run("key space");
         Assert.True(Gd.GetEventFlg("FLG_LAMP_KEY"));
     }
 
     [Fact]
     public void BlockPuzzleSolvedOpensTheMortuary()
     {
-        var game = Enter("SCENE_MORTUARY_DOOR");
+        var game = GameFixture.Continue("SCENE_MORTUARY_DOOR");
         game.Run("click EVENT_MORTUARY_PUZZLE", "wait 0.2");
         Assert.True(Shown(F + "PREFAB_BLOCK_PUZZLE_BACK"));
         Drag(game, "Block1", 470, 620);
@@ -160,7 +148,7 @@ public class ScarePuzzleTests
     [Fact]
     public void BinOnItsThirdSightAndGhostBetweenItsFlags()
     {
-        var game = Enter("SCENE_EXAMINATION_ROOM");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM");
         string see = "send EVENT_BIN_GHOST OnBecameVisible";
         game.Run(see, see, see);
         Assert.True(Shown("EVENT_BIN_GHOST"));
@@ -170,7 +158,7 @@ public class ScarePuzzleTests
         Assert.False(Shown("EVENT_BIN_GHOST"));
         Assert.Equal("…目が合った", Message);
 
-        game = Enter("SCENE_OPE_ROOM");
+        game = GameFixture.Continue("SCENE_OPE_ROOM");
         string ghost = "send EVENT_OPE_ROOM_GHOST OnBecameVisible";
         game.Run(ghost);
         Assert.True(Shown("EVENT_OPE_ROOM_GHOST"));
@@ -184,7 +172,7 @@ public class ScarePuzzleTests
     [Fact]
     public void EventPrefabsBackButtonMultiTapImageViewAndTimedNext()
     {
-        var game = Enter("SCENE_MORTUARY");
+        var game = GameFixture.Continue("SCENE_MORTUARY");
         const string Sw = F + "PREFAB_LIGHT_SWITCH/";
         game.Run("tap EVENT_MORTUARY_LIGHT", "click " + Sw + "Back");
         Assert.True(!Shown(Sw + "Switch") && Shown(F + "BackBtn"));
@@ -206,7 +194,7 @@ public class ScarePuzzleTests
     public void LockAndDialRules()
     {
         // Right combination without the diaries: a message, and the lock stays usable.
-        var game = Enter("SCENE_EXAMINATION_ROOM", "archive_diary_1");
+        var game = GameFixture.Continue("SCENE_EXAMINATION_ROOM", "archive_diary_1");
         game.Run("tap EVENT_DESK_BOX");
         PressBox(game, Combination);
         Assert.Equal("まだ何かが足りない気がする", Message);
@@ -216,13 +204,13 @@ public class ScarePuzzleTests
         Assert.Equal("box_icon_01", Sprite(Box + "Icon_1"));
 
         // No power: the text, and the dial stays.
-        game = Enter("SCENE_MORTUARY");
+        game = GameFixture.Continue("SCENE_MORTUARY");
         game.Run("tap EVENT_X_CONTROLL", "click " + X + "Red/Next");
         Assert.Equal("電源が入っていない", Message);
         Assert.Equal(-204f, Knob);
 
         // Dials stop at 0 and 10; 4-7-2 without the mannequin does nothing; 5-2-1 shows the display 3 s.
-        game = Enter("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON");
+        game = GameFixture.Continue("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON");
         game.Run("tap EVENT_X_CONTROLL", "click " + X + "Red/Prev");
         Assert.Equal(-204f, Knob);
         Turn(game, 11, 0, 0);
@@ -240,7 +228,7 @@ public class ScarePuzzleTests
     [Fact]
     public void BlockPuzzleRulesAndTheEndPopup()
     {
-        var game = Enter("SCENE_MORTUARY_DOOR");
+        var game = GameFixture.Continue("SCENE_MORTUARY_DOOR");
         game.Run("click EVENT_MORTUARY_PUZZLE", "wait 0.2");
         // A block held by another's trigger stays where it was; wrong places do not solve it.
         game.Run("send " + Puzzle + "Block1/Trigger OnTriggerEnter " + Puzzle + "Block2/Trigger");
@@ -261,7 +249,7 @@ public class ScarePuzzleTests
         Assert.Contains("event Hint/Release/No:34/1", Go("GAv4").GetComponent<GoogleAnalyticsV4>().hits);
 
         // Too few: the store button removes the puzzle, ends the event and opens the store.
-        game = Enter("SCENE_MORTUARY_DOOR");
+        game = GameFixture.Continue("SCENE_MORTUARY_DOOR");
         Gd.ReduceMagatama(1);
         game.Run("click EVENT_MORTUARY_PUZZLE", "wait 0.2", GiveUp);
         Assert.False(Shown(Pop + "MagatamaSelect"));
@@ -270,7 +258,7 @@ public class ScarePuzzleTests
         Assert.True(Go(F + "Image").GetComponent<Image>().enabled && Shown("Canvas/HintPop"));
 
         // The cube's store button does the same for the cube.
-        game = Enter("SCENE_MORTUARY");
+        game = GameFixture.Continue("SCENE_MORTUARY");
         Gd.ReduceMagatama(1);
         game.Run("tap EVENT_RUBIC_CUBE", "click " + F + "PREFAB_CUBE_BACK/GiveUp", "click " + F + "PREFAB_CUBE_POP/ShopBtn", "wait 0.1");
         Assert.True(!Shown(F + "PREFAB_CUBE_BACK") && Shown("Canvas/HintPop"));

@@ -16,12 +16,10 @@ public class StoryTests
     /// <summary>A saved game in the sample room FRIEND, continued; its event there loads the ending.</summary>
     static CommandRunner Ending(string which, Action<GameData> before = null)
     {
-        var game = GameFixture.Start();
-        GameData.GetInstance().SceneString = "SCENE_FRIEND";
+        var game = GameFixture.Continue("SCENE_FRIEND");
         before?.Invoke(GameData.GetInstance());
-        GlobalObject.LoadLevelWithString("test", "game");
         string root = "FullImgCanvas/TOUCH_" + which + "(Clone)";
-        game.Run("wait 1.5", "click FullImgCanvas/TOUCH_FRIEND(Clone)/EVENT_" + which, "wait 1", "click " + root + "/Tap");
+        game.Run("wait 0.5", "click FullImgCanvas/TOUCH_FRIEND(Clone)/EVENT_" + which, "wait 1", "click " + root + "/Tap");
         if (which == "ED_BEST") game.Run("click " + root + "/Tap", "wait 6");
         else game.Run("wait 3");
         Assert.True(GameObject.Find(root + "/Recode") != null);

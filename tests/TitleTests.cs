@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,10 +13,6 @@ public class TitleTests
     /// <summary>A first launch of the app (Google Play not yet hooked up this run), run past the title's fade-in.</summary>
     static CommandRunner Title(string wait = "wait 4")
     {
-        typeof(TitleController).GetField("IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        foreach (var t in new[] { typeof(GooglePlayConnection), typeof(GooglePlayManager) })
-            foreach (var f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(System.Delegate).IsAssignableFrom(f.FieldType)))
-                f.SetValue(null, null); // handlers of earlier tests' title screens
         var game = GameFixture.Start();
         game.Run(wait);
         return game;
@@ -98,11 +93,7 @@ public class TitleTests
         Assert.False(Shown("ConfigPop"));
 
         // A restart of the app on the same save folder.
-        string dir = GameFixture.SaveDir;
-        EngineHost.Reset();
-        typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        game = new CommandRunner();
-        game.Start(dir);
+        game = GameFixture.Restart();
         lines = game.Run("wait 4", "click " + Menu + "ConfigBtn");
         Assert.True(IsOn(Config + "BGM/OFF") && IsOn(Config + "SE/OFF") && IsOn(Config + "VIBRATE/OFF"));
         Assert.False(IsOn(Config + "BGM/ON"));

@@ -5,24 +5,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The plug-in's singleton: one component on its own object, kept across scenes.</summary>
-public abstract class ISN_Singleton<T> : MonoBehaviour where T : MonoBehaviour, new()
+/// <summary>The plug-in's singleton, the same as the Android plug-in's.</summary>
+public abstract class ISN_Singleton<T> : SA_Singleton<T> where T : MonoBehaviour, new()
 {
-    private static T _instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject go = new GameObject(typeof(T).Name);
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<T>();
-            }
-            return _instance;
-        }
-    }
 }
 
 public class ISN_Result
