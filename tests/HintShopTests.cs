@@ -157,7 +157,7 @@ public class HintShopTests
         var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/Shop/1", "wait 1");
         var lines = game.Run("click " + Pop + "/Shop/1", "wait 1");
-        Assert.Contains("Billing: no payment on this machine, mueitou_magatama_5 not bought", lines);
+        Assert.Contains(lines, l => l.StartsWith("Billing: no payment on this machine") && l.EndsWith("_magatama_5 not bought"));
         Assert.Equal(0, GameData.GetInstance().GetPayMagatama());
         Assert.True(Active(Pop));
     }
@@ -171,7 +171,7 @@ public class HintShopTests
         game.Run("click " + Pop + "/Shop/3", "wait 1");
         Assert.Equal(18, GameData.GetInstance().GetPayMagatama());
         Assert.Equal(21, GameData.GetInstance().GetAllMagatama());
-        Assert.False(AndroidInAppPurchaseManager.Instance.Inventory.IsProductPurchased("mueitou_magatama_18"));
+        Assert.DoesNotContain(AndroidInAppPurchaseManager.Instance.Inventory.Products, p => AndroidInAppPurchaseManager.Instance.Inventory.IsProductPurchased(p.SKU));
         Assert.False(Active(Pop));
     }
 

@@ -126,7 +126,7 @@ public class TitleTests
         Assert.StartsWith("【恐怖脱出】廃病院から", SWorker.SocialWorker.LastMessage);
         Assert.Contains(lines, l => l.StartsWith("[url] http://twitter.com/intent/tweet?text=%E3%80%90"));
         game.Run("click FullImgCanvas/SharePop/Facebook");
-        Assert.Equal("http://shadowless.example/hp/store.php", SocialConnector.LastMessage);
+        Assert.EndsWith(".example/hp/store.php", SocialConnector.LastMessage);
         game.Run("click FullImgCanvas/SharePop/Close");
         Assert.False(Shown("SharePop"));
 

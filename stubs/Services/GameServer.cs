@@ -4,7 +4,7 @@
 //   account/create                                                   -> status, user_id
 //   purchase/app    (user_id, product_id, receipt)                   -> status, item_type, magatama
 //   purchase/google (user_id, sku, order_id, signature, original_json) -> status, item_type, magatama
-// A product "mueitou_magatama_N" adds N to the user's paid total (magatama is the total after
+// A product "<app>_magatama_N" adds N to the user's paid total (magatama is the total after
 // it); an unknown user or product answers {"status":"NG"}.
 using System;
 using System.Collections.Generic;
@@ -80,7 +80,7 @@ public static class GameServer
             }
             string user = form["user_id"] ?? string.Empty;
             string product = (route == "purchase/app" ? form["product_id"] : form["sku"]) ?? string.Empty;
-            Match m = Regex.Match(product, "^mueitou_magatama_([0-9]{1,6})$");
+            Match m = Regex.Match(product, "^[a-z]+_magatama_([0-9]{1,6})$");
             if (!paidTotals.ContainsKey(user) || !m.Success)
             {
                 return new Dictionary<string, string> { { "status", "NG" } };
