@@ -1,27 +1,13 @@
 // Stands in for TouchScript (the touch input plug-in): TapGesture raises Tapped when the host
-// taps its object; ITouchHit tells what was hit.
+// taps its object; GetTargetHitResult gives an ITouchHit.
 using System;
 using UnityEngine;
 
-namespace TouchScript
-{
-    /// <summary>Marks the namespace; the game imports it and calls nothing in it.</summary>
-    public static class TouchManager { }
-}
-
 namespace TouchScript.Hit
 {
-    public interface ITouchHit
-    {
-        Transform Transform { get; }
-        Vector3 Point { get; }
-    }
+    public interface ITouchHit { }
 
-    internal sealed class TouchHit : ITouchHit
-    {
-        public Transform Transform { get; set; }
-        public Vector3 Point { get; set; }
-    }
+    internal sealed class TouchHit : ITouchHit { }
 }
 
 namespace TouchScript.Gestures
@@ -34,7 +20,7 @@ namespace TouchScript.Gestures
         public Vector2 ScreenPosition { get; protected set; } = new Vector2(Screen.width / 2f, Screen.height / 2f);
         public bool GetTargetHitResult(out ITouchHit hit)
         {
-            hit = new TouchHit { Transform = transform, Point = transform.position };
+            hit = new TouchHit();
             return true;
         }
     }

@@ -90,11 +90,11 @@ namespace UniRx
 
     sealed class AnonymousObserver<T> : IObserver<T>
     {
-        readonly Action<T> next; readonly Action<Exception> error; readonly Action completed;
-        public AnonymousObserver(Action<T> n, Action<Exception> e, Action c) { next = n; error = e; completed = c; }
+        readonly Action<T> next;
+        public AnonymousObserver(Action<T> n) { next = n; }
         public void OnNext(T v) => next?.Invoke(v);
-        public void OnError(Exception e) { if (error != null) error(e); else throw e; }
-        public void OnCompleted() => completed?.Invoke();
+        public void OnError(Exception e) => throw e;
+        public void OnCompleted() { }
     }
 
     sealed class AnonymousObservable<T> : IObservable<T>
@@ -129,7 +129,7 @@ namespace UniRx
 
     public static class ObservableExtensions
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new AnonymousObserver<T>(onNext, null, null));
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new AnonymousObserver<T>(onNext));
     }
 
     public static class DisposableExtensions

@@ -2,11 +2,8 @@
 // sprite packer and an unused dependency-injection library); nothing of them runs here.
 namespace UnityEditor
 {
-    /// <summary>The editor is never running in the stand-in.</summary>
-    public static class EditorApplication
-    {
-        public static bool isPlaying => true;
-    }
+    /// <summary>Marks the namespace; the game calls nothing in it.</summary>
+    public static class EditorApplication { }
 }
 
 namespace Uniject

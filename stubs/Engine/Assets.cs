@@ -25,8 +25,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; } = new Rect(0, 0, 1, 1);
+        public Rect rect { get; } = new Rect(0, 0, 1, 1);
     }
 
     internal static class BlankImage
@@ -116,11 +115,10 @@ namespace UnityEngine
         }
 
         static Sprite BlankSprite(string name) =>
-            new Sprite { name = name, texture = new Texture2D(1, 1) { name = name } };
+            new Sprite { name = name };
 
         /// <summary>One blank asset per file in Resources/&lt;path&gt;/, named as the file.</summary>
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
             string dir = Path.Combine(Root, path);

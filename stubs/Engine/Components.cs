@@ -68,7 +68,7 @@ namespace UnityEngine
     {
         [SerializeField] bool enabledFlag = true;
         Material mat;
-        public bool enabled { get => enabledFlag; set => enabledFlag = value; }
+        public bool enabled => enabledFlag;
         /// <summary>The object's own material (made on first use, like Unity's instance material).</summary>
         public Material material { get => mat ??= new Material(); set => mat = value; }
     }
@@ -120,7 +120,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component

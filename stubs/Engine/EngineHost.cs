@@ -334,8 +334,7 @@ namespace UnityEngine
         {
             if (t == typeof(Transform) || t == typeof(RectTransform)) return g.tr;
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (req != null && g.GetComponent(req) == null) AddComponent(g, req, lifecycle);
+                if (rc.m_Type0 != null && g.GetComponent(rc.m_Type0) == null) AddComponent(g, rc.m_Type0, lifecycle);
             var c = (Component)Activator.CreateInstance(t, true);
             c.go = g;
             g.components.Add(c);
@@ -495,7 +494,7 @@ namespace UnityEngine
         static void Step(Coroutine co)
         {
             co.lastStepFrame = frameCount;
-            co.waitFor = null; co.waitUntil = 0;
+            co.waitFor = null;
             bool more = false;
             try { more = co.routine.MoveNext(); }
             catch (Exception e) { PrintException(e); }
@@ -503,7 +502,6 @@ namespace UnityEngine
             object y = co.routine.Current;
             switch (y)
             {
-                case WaitForSeconds w: co.waitUntil = gameTime + w.seconds; co.waitFor = w; break;
                 case Coroutine c: co.waitFor = c; break;
                 case WWW w: co.waitFor = w; break;
                 case IEnumerator e: co.waitFor = StartCoroutine(co.owner, e); break;
@@ -515,7 +513,6 @@ namespace UnityEngine
         {
             switch (co.waitFor)
             {
-                case WaitForSeconds _: return gameTime >= co.waitUntil - 1e-6;
                 case Coroutine c: return c.done;
                 case WWW w: return w.isDone;
                 default: return true;

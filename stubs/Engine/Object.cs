@@ -28,19 +28,16 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object ob ? this == ob : (o == null && destroyed);
         public override int GetHashCode() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, position, rotation, null, false);
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, null, null, false);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineHost.Clone(original, position, rotation, null, false);
 
         public static void Destroy(Object obj) => EngineHost.ScheduleDestroy(obj, 0);
         public static void Destroy(Object obj, float t) => EngineHost.ScheduleDestroy(obj, t);
         public static void DestroyObject(Object obj) => EngineHost.ScheduleDestroy(obj, 0);
-        public static void DestroyObject(Object obj, float t) => EngineHost.ScheduleDestroy(obj, t);
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => EngineHost.KeepOnLoad(target);
 
@@ -115,7 +112,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => EngineHost.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => EngineHost.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => EngineHost.SendMessage(this, methodName, value, true, options);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => EngineHost.BroadcastMessage(this, methodName, null, false, options);
 
         /// <summary>Active objects only; "a/b/c" matches an object c whose parent is b whose parent is a.</summary>
@@ -130,9 +126,8 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.tr;
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag => go.tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
     }
@@ -168,28 +163,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public readonly Type m_Type0, m_Type1;
+        public readonly Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
     }
 
     // ---- coroutines ----
-    public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
         internal object waitFor;
-        internal double waitUntil;
         internal bool done;
         internal int lastStepFrame = -1;
-        internal Coroutine child;
         internal Coroutine() { }
-    }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     // ---- Debug / Time ----
@@ -204,6 +190,5 @@ namespace UnityEngine
     {
         public static float deltaTime => EngineHost.DeltaTime;
         public static float time => (float)EngineHost.gameTime;
-        public static int frameCount => EngineHost.frameCount;
     }
 }

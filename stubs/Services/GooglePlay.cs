@@ -135,15 +135,12 @@ public class GooglePlusAPI : SA_Singleton<GooglePlusAPI>
     }
 }
 
-/// <summary>The plug-in's on-screen status line: keeps and logs its text.</summary>
+/// <summary>The plug-in's on-screen status line: logs its text.</summary>
 public static class SA_StatusBar
 {
-    private static string _text = string.Empty;
-
     public static string text
     {
-        get { return _text; }
-        set { _text = value; Debug.Log("StatusBar: " + value); }
+        set { Debug.Log("StatusBar: " + value); }
     }
 }
 
