@@ -18,11 +18,9 @@ public class DebugListTests
         var texts = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponentInChildren<Text>().text).ToList();
         Assert.Equal(gd.GetSceneDic().Values.Select(p => p.scene_content), texts);
 
-        // The staff room's button, pressed as a click would.
-        int from = game.Lines.Count;
-        content.GetChild(texts.IndexOf("SCENE_STAFF_ROOM")).GetComponent<Button>().Press();
-        game.Run("wait 0.5");
-        Assert.Contains("[sound] stop 83 volume 0.5", game.Lines.Skip(from));
+        // The staff room's button (the list's buttons share one name).
+        var lines = game.Run("click FullImgCanvas/TitleMain/DbgList/Content/DbgListBtn(Clone)#" + (texts.IndexOf("SCENE_STAFF_ROOM") + 1), "wait 0.5");
+        Assert.Contains("[sound] stop 83 volume 0.5", lines);
         Assert.Equal("SCENE_STAFF_ROOM", gd.SceneString);
         Assert.False(gd.GetEventFlg("FLG_OLD"));
         Assert.False(gd.GetItem("item_box_key"));
