@@ -145,23 +145,22 @@ public class CommandRunner
     }
 
     /// <summary>A GraphicCast on the object or on its child "GraphicCast" (the game's touch catcher).</summary>
-    private static IEnumerable<Behaviour> GraphicCasts(GameObject go)
+    private static IEnumerable<GraphicCast> GraphicCasts(GameObject go)
     {
-        var own = go.GetComponents<Behaviour>().Where(b => b.GetType().Name == "GraphicCast");
         var child = go.transform.Find("GraphicCast");
-        return child == null ? own : own.Concat(child.GetComponents<Behaviour>().Where(b => b.GetType().Name == "GraphicCast"));
+        return child == null ? go.GetComponents<GraphicCast>() : go.GetComponents<GraphicCast>().Concat(child.GetComponents<GraphicCast>());
     }
 
     private void Click(string path)
     {
         var go = Active(path);
         if (go == null) return;
-        var casts = go.GetComponents<Behaviour>().Where(b => b.GetType().Name == "GraphicCast").ToList();
+        var casts = go.GetComponents<GraphicCast>();
         var button = go.GetComponent<Button>();
         var toggle = go.GetComponent<Toggle>();
         Selectable target = (Selectable)button ?? toggle;
         if (target == null) { Say(path + " has no Button or Toggle"); return; }
-        if (!target.isActiveAndEnabled || !target.interactable || (casts.Count > 0 && !casts.Any(c => c.enabled)))
+        if (!target.isActiveAndEnabled || !target.interactable || (casts.Length > 0 && !casts.Any(c => c.enabled)))
         {
             Say(path + " is not clickable");
             EngineHost.RunFrame();
