@@ -128,13 +128,19 @@ public class InventoryTests
     }
 
     [Fact]
-    public void ArchiveButtonOpensAndClosesRecords()
+    public void RecordsListHeldOnesAndShowTheirText()
     {
-        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM");
-        game.Run("click Canvas/Header/ArchiveBtn");
+        var game = GameFixture.Continue("SCENE_LOBBY", "FLG_GET_STAFFROOM_KEY", "item_lamp_key", "archive_diary_2");
+        game.Run("tap LOBBY_SHELF", "wait 1", "click FullImgCanvas/LOBBY_DIARY", "wait 4", "click Canvas/Header/ArchiveBtn");
         Assert.True(Shown("Canvas/ArchivePop"));
         Assert.False(Shown("Canvas/AdsPop(Clone)"));   // not before FLG_EXAMINATION_DOOR_OPEN
         Assert.False(GameData.GetInstance().CanTouchFlg);
+        var icons = Find("Canvas/ArchivePop/ArchiveListBack").transform.Cast<Transform>().ToList();
+        Assert.Equal(new[] { "archive_diary_1", "archive_diary_2" }, icons.Select(t => t.name).OrderBy(n => n));
+        Assert.Equal("archive_diary_2", Find("Canvas/ArchivePop/ArchiveListBack/archive_diary_2").GetComponent<Image>().sprite.name);
+        game.Run("click Canvas/ArchivePop/ArchiveListBack/archive_diary_1");
+        Assert.Equal("誰かの日記の1ページ目", TextOf("Canvas/ArchivePop/ArchiveDetail/Text"));
+        Assert.Equal("日記1", TextOf("Canvas/ArchivePop/ArchiveDetail/Name"));
         game.Run("click Canvas/ArchivePop/Close", "wait 0.2");
         Assert.False(Shown("Canvas/ArchivePop"));
         Assert.True(GameData.GetInstance().CanTouchFlg);
