@@ -43,7 +43,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void ItemsShowSelectUseAndReopenSelected()
+    public void ItemsShowSelectAndUse()
     {
         var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", new[] { "item_lamp_key", "item_box_key" }.Concat(Pair).ToArray());
         game.Run("click Canvas/Header/ItemBtn");
@@ -67,21 +67,22 @@ public class InventoryTests
         Assert.Equal("包帯を使った", TextOf("Canvas/Message/Text"));
         Assert.False(Shown("Canvas/ItemPop"));
         Assert.False(GameData.GetInstance().CanTouchFlg);
-        game.Run("wait 4");
+        // The bandage is used up, and the second diary is found.
+        game.Run("wait 7");
         Assert.True(GameData.GetInstance().CanTouchFlg);
-
-        game.Run("click Canvas/Header/ItemBtn");
-        Assert.Equal("包帯", TextOf(Pop + "ItemDetail/Name"));
+        Assert.True(GameData.GetInstance().GetArchive("archive_diary_2") && !GameData.GetInstance().GetItem("item_bandage"));
     }
 
     [Fact]
-    public void UseOutsideItsPlaceOnlyEquips()
+    public void UseOutsideItsPlaceOnlyEquipsAndReopensSelected()
     {
         var game = GameFixture.Continue("SCENE_WC", Pair);
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_bandage", "click " + Pop + "ItemBtn/Use", "wait 0.2");
         Assert.Equal("item_bandage", GameData.GetInstance().SetItem);
         Assert.False(Shown("Canvas/Message"));
         Assert.True(GameData.GetInstance().CanTouchFlg);
+        game.Run("click Canvas/Header/ItemBtn");
+        Assert.Equal("包帯", TextOf(Pop + "ItemDetail/Name"));
     }
 
     [Fact]

@@ -93,21 +93,26 @@ public class ScarePuzzleTests
         Assert.Equal("箱が開いた", Message);
         PressBox(game, 1);
         Assert.Equal("box_icon_04", Sprite(Box + "Icon_1"));
-        game.Run("wait 3.5");
+        game.Run("wait 6.5");
         Assert.False(Shown(F + "PREFAB_BOX_KEY"));
-        Assert.True(Gd.IsAchievement("6") && Gd.CanTouchFlg);
+        Assert.True(Gd.IsAchievement("6") && Gd.CanTouchFlg && Gd.GetItem("item_box_key"));
     }
 
     [Fact]
     public void XControlPanelReleasesTheKeyOn472WithTheMannequin()
     {
-        var game = GameFixture.Continue("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON", "FLG_MANNEQUIN_PUT");
+        var game = GameFixture.Continue("SCENE_MORTUARY", "FLG_MORTUARY_LIGHT_ON");
+        game.Run("tap EVENT_MANNEQUIN", "wait 3.5");
+        Assert.True(Gd.GetEventFlg("FLG_MANNEQUIN_PUT") && Gd.GetArchive("archive_diary_3"));
         game.Run("tap EVENT_X_CONTROLL");
         Turn(game, 4, 7, 2);
         game.Run("click " + X + "SetBtn");
         Assert.True(Shown(X + "Key") && Gd.GetEventFlg("FLG_X_CONTROLL_MANNEQUIN") && !Shown("Canvas/Message"));
         game.Run("wait 1.1");
         Assert.Equal("どこかで鍵の外れる音がした", Message);
+        // Closing the panel then leads on to the story's last scene.
+        game.Run("click " + X + "Back", "wait 1");
+        Assert.Equal("SCENE_FRIEND", Gd.SceneString);
     }
 
     [Fact]
@@ -127,12 +132,19 @@ public class ScarePuzzleTests
 
         GameFixture.Continue("SCENE_OPE_ROOM").Run("key space");
         Assert.True(Gd.GetEventFlg("FLG_LAMP_KEY"));
+
+        // With the key already held the fall ends at once.
+        GameFixture.Continue("SCENE_OPE_ROOM", "item_lamp_key").Run("key space", "wait 0.1");
+        Assert.True(Gd.GetEventFlg("FLG_LAMP_KEY") && Gd.GetItem("item_lamp_key") && Gd.CanTouchFlg && !Shown(F + "PREFAB_LAMP_FALL"));
     }
 
     [Fact]
     public void BlockPuzzleSolvedOpensTheMortuary()
     {
         var game = GameFixture.Continue("SCENE_MORTUARY_DOOR");
+        game.Run("click EVENT_MORTUARY_PUZZLE", "wait 0.2", "click " + F + "PREFAB_BLOCK_PUZZLE_BACK/Back");
+        Assert.False(Shown("PREFAB_BLOCK_PUZZLE") || Shown(F + "PREFAB_BLOCK_PUZZLE_BACK"));
+        Assert.True(Gd.CanTouchFlg && Go(F + "Image").GetComponent<Image>().enabled);
         game.Run("click EVENT_MORTUARY_PUZZLE", "wait 0.2");
         Assert.True(Shown(F + "PREFAB_BLOCK_PUZZLE_BACK"));
         Drag(game, "Block1", 470, 620);
@@ -141,8 +153,8 @@ public class ScarePuzzleTests
         Drag(game, "Block2", 270, 420);
         Assert.True(Gd.GetEventFlg("FLG_MORTUARY_CLEAR_PUZZLE") && Hits("11") == 1);
         Assert.Equal("扉が開いた", Message);
-        game.Run("wait 3.5");
-        Assert.True(Gd.SceneString == "SCENE_MORTUARY" && Shown("View/TOUCH_MORTUARY(Clone)"));
+        game.Run("wait 6.5");
+        Assert.True(Gd.SceneString == "SCENE_MORTUARY" && Shown("View/TOUCH_MORTUARY(Clone)") && Gd.GetArchive("archive_diary_5"));
     }
 
     [Fact]
@@ -153,6 +165,7 @@ public class ScarePuzzleTests
         game.Run(see, see, see);
         Assert.True(Shown("EVENT_BIN_GHOST"));
         game.Run("tap EVENT_BIN", "wait 3.5", see, "send EVENT_BIN_GHOST OnBecameInvisible", see);
+        Assert.True(Gd.GetItem("item_bandage_roll"));
         Assert.True(Gd.SceneString == "SCENE_EXAMINATION_ROOM_BIN" && Shown("EVENT_BIN_GHOST"));
         game.Run(see);
         Assert.False(Shown("EVENT_BIN_GHOST"));
@@ -163,9 +176,10 @@ public class ScarePuzzleTests
         game.Run(ghost);
         Assert.True(Shown("EVENT_OPE_ROOM_GHOST"));
         game.Run("tap EVENT_OPE_ROOM_BED", "wait 3.5", ghost);
+        Assert.True(Gd.GetItem("item_scissors"));
         Assert.False(Shown("EVENT_OPE_ROOM_GHOST") || Shown("View/Lamp") || Gd.CanPushUIFlg);
-        game.Run("wait 2.1");
-        Assert.True(Gd.GetEventFlg("FLG_OPE_ROOM_BED_GHOST_END") && Gd.CanTouchFlg && Gd.CanPushUIFlg);
+        game.Run("wait 5.1");
+        Assert.True(Gd.GetEventFlg("FLG_OPE_ROOM_BED_GHOST_END") && Gd.CanTouchFlg && Gd.CanPushUIFlg && Gd.GetArchive("archive_diary_6"));
         Assert.False(Shown(F + "PREFAB_GHOST_SCARE"));
     }
 
@@ -186,8 +200,11 @@ public class ScarePuzzleTests
         Assert.Equal("switch_on", Sprite(F + "PREFAB_LIGHT_ON/Image"));
         Assert.Equal("mortuary_light", Go("View/Sphere").GetComponent<MeshRenderer>().material.mainTexture.name);
         game.Run("wait 1");
-        Assert.False(Shown(F + "PREFAB_LIGHT_ON") || Shown(Sw + "Switch"));
-        Assert.True(Gd.CanTouchFlg && !Go("EVENT_MORTUARY_LIGHT").GetComponent<BoxCollider>().enabled);
+        Assert.False(Shown(F + "PREFAB_LIGHT_ON"));
+        Assert.Equal("日記を手に入れた", Message);
+        game.Run("wait 3.5");
+        Assert.False(Shown(Sw + "Switch"));
+        Assert.True(Gd.CanTouchFlg && !Go("EVENT_MORTUARY_LIGHT").GetComponent<BoxCollider>().enabled && Gd.GetArchive("archive_diary_4"));
     }
 
     [Fact]

@@ -17,6 +17,7 @@ public class StoryTests
     static CommandRunner Ending(string which, Action<GameData> before = null)
     {
         var game = GameFixture.Continue("SCENE_FRIEND");
+        Assert.Equal("friend", GameObject.Find("FullImgCanvas/Image").GetComponent<Image>().sprite.name);
         before?.Invoke(GameData.GetInstance());
         string root = "FullImgCanvas/TOUCH_" + which + "(Clone)";
         game.Run("wait 0.5", "click FullImgCanvas/TOUCH_FRIEND(Clone)/EVENT_" + which, "wait 1", "click " + root + "/Tap");
@@ -52,7 +53,8 @@ public class StoryTests
         Assert.True(GameObject.Find("BLACK_FADE") != null);
         game.Run("wait 2.6");
         Assert.Equal("OP 4", Text(OP + "/Text"));
-        game.Run("click " + OP + "/Tap", "wait 0.5");
+        // The lobby stops the opening's loop.
+        Assert.Contains("[sound] stop 83 volume 0.7", game.Run("click " + OP + "/Tap", "wait 0.5"));
         Assert.Equal("SCENE_LOBBY", GameData.GetInstance().SceneString);
         Assert.False(GameObject.Find(OP) != null);
 
@@ -117,17 +119,17 @@ public class StoryTests
     [Fact]
     public void RateAddsHeldPointsAndLateNightClearCounts()
     {
-        // ED_BEST grants 14 (2 points) as it starts: 52%; no 100% achievement.
+        // ED_BEST grants 14 (10 points) as it starts: 60%; no 100% achievement.
         var game = Ending("ED_BEST");
-        Assert.Equal("52%", Text("FullImgCanvas/TOUCH_ED_BEST(Clone)/Recode/Point"));
+        Assert.Equal("60%", Text("FullImgCanvas/TOUCH_ED_BEST(Clone)/Recode/Point"));
         Assert.Contains("event GameCenterAchievement/Unlocked/No:17/1", Hits());
         Assert.DoesNotContain("event GameCenterAchievement/Unlocked/No:18/1", Hits());
         // 19 only between 0:00 and 4:59.
         Assert.Equal(DateTime.Now.Hour < 5, Hits().Contains("event GameCenterAchievement/Unlocked/No:19/1"));
 
-        // Every achievement held: the points sum to 50, so 100% and 18.
-        game = Ending("ED_BAD", gd => { foreach (var k in gd.GetAchievementDic().Keys.ToList()) gd.SetAchievement(k); });
-        Assert.Equal("100%", Text(BAD + "/Recode/Point"));
+        // Every achievement the game keeps: the points sum to 50, so 100% and 18.
+        game = Ending("ED_BEST", gd => { foreach (var k in new[] { "2", "4", "6", "9", "10" }) gd.SetAchievement(k); });
+        Assert.Equal("100%", Text("FullImgCanvas/TOUCH_ED_BEST(Clone)/Recode/Point"));
         Assert.Contains("event GameCenterAchievement/Unlocked/No:18/1", Hits());
     }
 }
