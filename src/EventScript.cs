@@ -309,6 +309,8 @@ public class EventScript : MonoBehaviour
     {
         // The skip goes straight to the lobby scene.
         GameData.GetInstance().SceneString = "SCENE_LOBBY";
+        // The opening's timers are stopped before the scene load, as in EventController.LoadScene.
+        Destroy(GameObject.Find("MainThreadDispatcher"));
         //シーン呼び出し
         GlobalObject.LoadLevelWithString("test", "game");
     }

@@ -66,6 +66,16 @@ public class StoryTests
     }
 
     [Fact]
+    public void SkipMidOpeningStopsItsRows()
+    {
+        var game = GameFixture.Start();
+        game.Run("wait 4", "click FullImgCanvas/TitleMain/StartBtn", "wait 2");
+        var lines = game.Run("click " + OP + "/Tap", "click " + OP + "/Tap", "click " + OP + "/Skip", "wait 6");
+        Assert.DoesNotContain("[sound] play 83 volume 0.7 loop", lines);
+        Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void EndingShowsTheRecordScreen()
     {
         var game = Ending("ED_BAD");
