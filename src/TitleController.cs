@@ -14,6 +14,8 @@ public class TitleController : MonoBehaviour {
     private GameObject FullImage;
     [SerializeField]
     private GameObject GameManager;
+    // The touch prefab of the background drawn last; it goes when the background changes.
+    private GameObject touch;
 
     /// <summary>
     /// Static, so the Google Play handlers are attached and the connection attempted only once per
@@ -60,6 +62,7 @@ public class TitleController : MonoBehaviour {
             Debug.Log("そんなシーンない：" + GameData.GetInstance().SceneString);
             return;
         }
+        Destroy(touch);
 
         // A camera_fov of 0 marks a flat 2D scene; any other value is used as the 3D camera's
         // field of view.
@@ -92,7 +95,7 @@ public class TitleController : MonoBehaviour {
             
             if (string.Empty != scene_dic[GameData.GetInstance().SceneString].touch_prefab)
             {
-                GameObject touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
                 touch.transform.SetParent(FullImage.transform, false);
                 // Sibling index 1 puts the touch areas just after the first child of FullImage.
                 touch.transform.SetSiblingIndex(1);
@@ -114,7 +117,7 @@ public class TitleController : MonoBehaviour {
 
             if (string.Empty != scene_dic[GameData.GetInstance().SceneString].touch_prefab)
             {
-                GameObject touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
                 touch.transform.SetParent(GameObject.Find("View").transform, false);
             }
         }

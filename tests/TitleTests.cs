@@ -76,6 +76,19 @@ public class TitleTests
     }
 
     [Fact]
+    public void NewGameOverASaved2DRoomDropsItsTouches()
+    {
+        GameFixture.Start();
+        GameData.GetInstance().SceneString = "SCENE_STAFF_ROOM_DOOR";
+        var game = GameFixture.Restart();
+        game.Run("wait 4");
+        Assert.True(Shown("FullImgCanvas/TOUCH_STAFF_ROOM_DOOR(Clone)"));
+        game.Run("click " + Menu + "NewGameBtn", "click FullImgCanvas/NewGamePop/Yes", "wait 1");
+        Assert.True(Shown("FullImgCanvas/TOUCH_OP(Clone)"));
+        Assert.False(Shown("FullImgCanvas/TOUCH_STAFF_ROOM_DOOR(Clone)"));
+    }
+
+    [Fact]
     public void SettingsAreKeptAcrossARestart()
     {
         var game = Title();
