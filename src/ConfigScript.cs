@@ -81,7 +81,7 @@ public class ConfigScript : MonoBehaviour {
 
             } else {
                 GameData.GetInstance().IsBGM = false;
-                SoundController.GetInstance().StopBGM();
+                SoundController.GetInstance().StopBGM(true);
                 SoundController.GetInstance().StopEnvironmentalBGM();
             }
         } else if(kind.Equals("SE")){

@@ -94,9 +94,14 @@ public class SoundController : MonoBehaviour
         Play(environmental, environmental_name, environmental_volume);
     }
 
-    public void StopBGM()
+    // ゲームが止めた曲は忘れる (設定のOFFだけは keep で覚えておき、ONでもう一度流す)
+    public void StopBGM(bool keep = false)
     {
         bgm.Stop();
+        if (!keep)
+        {
+            bgm_name = string.Empty;
+        }
     }
 
     public void StopEnvironmentalBGM()

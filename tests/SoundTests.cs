@@ -25,6 +25,19 @@ public class SoundTests
     }
 
     [Fact]
+    public void BgmOnDoesNotReplayALoopTheGameStopped()
+    {
+        var game = GameFixture.Continue("SCENE_LOBBY");
+        game.Run("tap View/TOUCH_LOBBY(Clone)/LOBBY_OFFERING", "wait 3", "click Canvas/Header/ConfigBtn");
+        var lines = game.Run("click Canvas/ConfigPop/BGM/OFF", "click Canvas/ConfigPop/BGM/ON");
+        Assert.Contains("[sound] play 84 volume 0.5 loop", lines);
+        Assert.DoesNotContain("[sound] play 70 volume 1 loop", lines);
+        // A loop that the switch's own OFF stopped comes back on ON.
+        SoundController.GetInstance().PlayBGMWithVolume("70", 1f);
+        Assert.Contains("[sound] play 70 volume 1 loop", game.Run("click Canvas/ConfigPop/BGM/OFF", "click Canvas/ConfigPop/BGM/ON"));
+    }
+
+    [Fact]
     public void SeOffPlaysNothing()
     {
         var game = GameFixture.Start();
