@@ -102,8 +102,10 @@ public class CommandRunner
                     Show(args.Length > 1 ? string.Join(" ", args.Skip(1)) : null);
                     break;
                 case "load":
-                    EngineHost.LoadScene(Arg(args, 1));
-                    EngineHost.RunFrame();
+                    // A fresh start on the same save folder: nothing of the scene before runs on.
+                    string scene = Arg(args, 1);
+                    EngineHost.Reset();
+                    Start(Application.persistentDataPath, scene);
                     break;
                 default:
                     Say("unknown command " + args[0] + " (wait, click, tap, send, tilt, key, mouse, show, load, quit)");

@@ -46,10 +46,13 @@ public class ScarePuzzleTests
 
         // The fifth mail submits achievement 15; none while a popup is open.
         Gd.MailNo = 4;
-        game.Run("load test", "wait 152");
+        GlobalObject.LoadLevelWithString("test", "game");
+        game.Run("wait 152");
         Assert.Equal("ゆ　　　び", Go("MAIL/Text").GetComponent<Text>().text);
         Assert.Equal(1, Hits("15"));
-        game.Run("click MAIL/CloseBtn", "load test", "wait 1", "click Canvas/Header/ItemBtn", "wait 151");
+        game.Run("click MAIL/CloseBtn");
+        GlobalObject.LoadLevelWithString("test", "game");
+        game.Run("wait 1", "click Canvas/Header/ItemBtn", "wait 151");
         Assert.False(Shown("MAIL"));
 
         game = GameFixture.Continue("SCENE_WC");

@@ -172,13 +172,13 @@ public class TitleTests
     public void TitleParameterPicksTheIntro()
     {
         var game = Title("wait 0.1");
-        GlobalObject.getInstance().StringParam = "title"; // from the "Black" scene
-        game.Run("load test");
+        GlobalObject.LoadLevelWithString("test", "title"); // from the "Black" scene
+        game.Run("wait 0.1");
         Assert.True(Shown(Menu + "StartBtn"));
         Assert.False(Shown("Attention"));
 
-        GlobalObject.getInstance().StringParam = "game"; // from the debug list or a game over
-        game.Run("load test");
+        GlobalObject.LoadLevelWithString("test", "game"); // from the debug list or a game over
+        game.Run("wait 0.1");
         Assert.True(Shown("GameManager/Manager"));
         Assert.False(Shown("TitleMain"));
         Assert.False(Shown("Attention"));
