@@ -107,6 +107,12 @@ public class GameData
         Save();
     }
 
+    private static bool IsOn(Dictionary<string, bool> dic, string key)
+    {
+        bool flg;
+        return null != key && dic.TryGetValue(key, out flg) && flg;
+    }
+
     private static void ResetAll(Dictionary<string, bool> dic)
     {
         foreach (string key in new List<string>(dic.Keys)) { dic[key] = false; }
@@ -174,8 +180,7 @@ public class GameData
     // ---- フラグ ----
     public bool GetEventFlg(string key)
     {
-        bool flg;
-        return null != key && save.event_flg_data.TryGetValue(key, out flg) && flg;
+        return IsOn(save.event_flg_data, key);
     }
 
     public void SetEventFlg(string key)
@@ -234,8 +239,7 @@ public class GameData
 
     public bool GetItem(string key)
     {
-        bool flg;
-        return null != key && save.has_item_data.TryGetValue(key, out flg) && flg;
+        return IsOn(save.has_item_data, key);
     }
 
     public void SetItemGet(string key)
@@ -313,8 +317,7 @@ public class GameData
     // ---- アーカイブ ----
     public bool GetArchive(string key)
     {
-        bool flg;
-        return null != key && save.has_archive_data.TryGetValue(key, out flg) && flg;
+        return IsOn(save.has_archive_data, key);
     }
 
     public void SetArchiveGet(string key)
@@ -410,8 +413,7 @@ public class GameData
 
     public bool IsHintRelease(string no)
     {
-        bool flg;
-        return null != no && save.used_hint.TryGetValue(no, out flg) && flg;
+        return IsOn(save.used_hint, no);
     }
 
     public void SetHintRelease(string no)
@@ -436,8 +438,7 @@ public class GameData
 
     public bool IsAchievement(string key)
     {
-        bool flg;
-        return null != key && save.is_achievement.TryGetValue(key, out flg) && flg;
+        return IsOn(save.is_achievement, key);
     }
 
     /// <summary>
