@@ -256,6 +256,8 @@ public class EventScript : MonoBehaviour
             // The content names the scene to open next, and the "test"/"game" load reads it from
             // SceneString.
             GameData.GetInstance().SceneString = event_dic[event_context_no].content;
+            // This scene's timers are stopped before the scene load, as in EventController.LoadScene.
+            Destroy(GameObject.Find("MainThreadDispatcher"));
 
             //シーン呼び出し
             GlobalObject.LoadLevelWithString("test", "game");

@@ -76,6 +76,16 @@ public class StoryTests
     }
 
     [Fact]
+    public void QuickTapsThroughTheOpeningReachTheLobby()
+    {
+        var game = GameFixture.Start();
+        game.Run("wait 3", "click FullImgCanvas/TitleMain/NewGameBtn", "click FullImgCanvas/NewGamePop/Yes");
+        var lines = game.Run(Enumerable.Repeat("click " + OP + "/Tap\nwait 0.2", 40).ToArray());
+        Assert.Equal("SCENE_LOBBY", GameData.GetInstance().SceneString);
+        Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void EndingShowsTheRecordScreen()
     {
         var game = Ending("ED_BAD");
