@@ -18,7 +18,7 @@ public class DestoryObject : MonoBehaviour {
 			Observable.Timer(TimeSpan.FromSeconds (time)).
 			Subscribe(_ => {
 				Destory();
-			});
+			}).AddTo(this);
 		}
 	}
 

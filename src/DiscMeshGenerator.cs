@@ -48,7 +48,19 @@ public class DiscMeshGenerator : MonoBehaviour
 		Vector2[] uv = new Vector2[vertices.Length];
 		for (int u = 0; u < uv.Length; u++)
 		{
-			uv[u] = new Vector2(vertices[u].x,vertices[u].y);     
+			// The two coordinates that lie in the grid's plane.
+			if(grid.gridPlane == GridFramework.GridPlane.XZ)
+			{
+				uv[u] = new Vector2(vertices[u].x,vertices[u].z);
+			}
+			else if(grid.gridPlane == GridFramework.GridPlane.YZ)
+			{
+				uv[u] = new Vector2(vertices[u].y,vertices[u].z);
+			}
+			else
+			{
+				uv[u] = new Vector2(vertices[u].x,vertices[u].y);     
+			}
 		}
 		mesh.uv = uv;
 		mesh.RecalculateNormals();

@@ -1037,14 +1037,14 @@ public class EventController : MonoBehaviour
 				}
 				try {
 						int count = int.Parse (context);
-						// The next step is started before vibrating; if count is not a number,
-						// int.Parse throws first and the chain stops here.
-						SetEventNo ();
+						// If count is not a number, int.Parse throws first and the chain stops here.
 						Handheld.Vibrate ();
 						VibrateScript.vibrate (count);
 				} catch {
 						Debug.Log ("intにできない");
+						return;
 				}
+				SetEventNo ();
 		}
 
 

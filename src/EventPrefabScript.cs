@@ -31,23 +31,23 @@ public class EventPrefabScript : MonoBehaviour {
 				Observable.Timer(TimeSpan.FromSeconds (autoDestorySet)).
 				Subscribe(_ => {
 					EndEventInDestoryPrefabFlgCheck(); // 指定秒後に処理
-				});
+				}).AddTo(this);
 			} else if(string.Empty != nextEvent_nothingItem){
 				Observable.Timer(TimeSpan.FromSeconds (autoDestorySet)).
 				Subscribe(_ => {
 					EndEventInDestoryPrefabItemCheck(); // 指定秒後に処理
-				});
+				}).AddTo(this);
 			} else {
 				Observable.Timer(TimeSpan.FromSeconds (autoDestorySet)).
 				Subscribe(_ => {
 					EndEventInDestoryPrefabOnly(); // 指定秒後に処理
-				});
+				}).AddTo(this);
 			}
 		}else if (autoDestoryOnlySet != 0) {
 			Observable.Timer(TimeSpan.FromSeconds (autoDestoryOnlySet)).
 			Subscribe(_ => {
 				EndEventInDestoryPrefabOnly(); // 指定秒後に処理
-			});
+			}).AddTo(this);
 		}
 	}
 

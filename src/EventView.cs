@@ -18,10 +18,10 @@ public class EventView : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        // The handler is added on every enable and never removed here, so each time the object is
-        // enabled again it adds one more.
+        // The handler is taken off first, so enabling the object again does not add a second one.
         if (null != GetComponent<TapGesture>())
         {
+            GetComponent<TapGesture>().Tapped -= TouchEvent;
             GetComponent<TapGesture>().Tapped += TouchEvent;
         }
 
@@ -34,12 +34,10 @@ public class EventView : MonoBehaviour
 
         if (canTouchSec != 0)
         {
-            // NotTouchSet handles only GraphicCast or Button, so a BoxCollider object stays
-            // touchable after the timer.
             Observable.Timer(TimeSpan.FromSeconds(canTouchSec)).Subscribe(_ =>
             {
                 NotTouchSet();
-            });
+            }).AddTo(this);
         }
     }
 
@@ -382,7 +380,11 @@ public class EventView : MonoBehaviour
 
     private void NotTouchSet()
     {
-        if (null != transform.FindChild("GraphicCast"))
+        if (null != GetComponent<BoxCollider>())
+        {
+            GetComponent<BoxCollider>().enabled = false;
+        }
+        else if (null != transform.FindChild("GraphicCast"))
         {
             transform.FindChild("GraphicCast").GetComponent<GraphicCast>().enabled = false;
         }

@@ -307,7 +307,7 @@ public class ItemScript : MonoBehaviour {
         MatchDetail.SetActive(false);
         ItemBtn.SetActive(true);
         MatchEnd.SetActive(false);
-        SelectItem(string.Empty);
+        SelectItem(select_item_key);
     }
 
     public void PlaySE(string se_name)

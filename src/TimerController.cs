@@ -52,6 +52,8 @@ public class TimerController : MonoBehaviour
 		// Measured from the stored advert time in wall-clock time, so time spent with the app
 		// closed also counts.
 		second = (float)(DateTime.Now - GameData.GetInstance().ADsTime).TotalSeconds;
+		// Update counts on from this, so only the rest of the 900 seconds is waited.
+		start_time = Time.time - second;
 		if(RECOVERY_TIME < second){
 			
 			GameData.GetInstance().IsDisplayAds = true;

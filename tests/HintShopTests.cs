@@ -83,10 +83,13 @@ public class HintShopTests
         Assert.True(Active("Canvas/Header/Ads") && Active(Pop + "/Ads"));
         Assert.True(GameData.GetInstance().IsDisplayAdsPop);
 
-        // A pause stops the count; the resume works it out again.
+        // A pause stops the count; the resume works it out again from the ad time.
         game.Run("click Canvas/Header/Ads", "send GameManager/Manager OnApplicationPause true", "wait 901");
         Assert.False(Active("Canvas/Header/Ads"));
         game.Run("send GameManager/Manager OnApplicationPause false", "wait 0.1");
+        Assert.False(Active("Canvas/Header/Ads"));
+        GameData.GetInstance().ADsTime = DateTime.Now.AddSeconds(-901);
+        game.Run("send GameManager/Manager OnApplicationPause true", "send GameManager/Manager OnApplicationPause false", "wait 0.1");
         Assert.True(Active("Canvas/Header/Ads"));
 
         // Across a restart the count runs from the saved ad time.
@@ -97,6 +100,14 @@ public class HintShopTests
         GameData.GetInstance().ADsTime = DateTime.Now.AddSeconds(-901);
         GlobalObject.LoadLevelWithString("test", "game");
         game.Run("wait 1");
+        Assert.True(GameData.GetInstance().IsDisplayAds);
+        // An ad 800 seconds before the start leaves 100 to wait.
+        game.Run("click Canvas/Header/Ads");
+        GameData.GetInstance().ADsTime = DateTime.Now.AddSeconds(-800);
+        GlobalObject.LoadLevelWithString("test", "game");
+        game.Run("wait 98");
+        Assert.False(GameData.GetInstance().IsDisplayAds);
+        game.Run("wait 3");
         Assert.True(GameData.GetInstance().IsDisplayAds);
     }
 

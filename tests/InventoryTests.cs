@@ -103,6 +103,9 @@ public class InventoryTests
         Assert.True(gd.GetEventFlg("FLG_MAKE_BANDAGE")); // its match event
         Assert.Equal(new[] { "item_staffroom_key", "item_scissors", "item_bandage" }, Find(Pop + "ItemListBack").transform.Cast<Transform>().Select(t => t.name));
         Assert.Equal("", gd.SetItem);
+        // Back on the result leaves nothing picked.
+        game.Run("click " + Pop + "MatchEnd/Back");
+        Assert.False(Shown(Pop + "MatchEnd") || Shown(Pop + "ItemDetail") || Shown(Pop + "ItemBtn"));
     }
 
     [Fact]

@@ -103,6 +103,9 @@ public class RoomEventTests
     public void TouchCountVibratesUntilItsTapAndMagatamaIsGivenOnce()
     {
         var game = Enter("SCENE_LOBBY");
+        var window = Find("LOBBY_WINDOW");
+        window.SetActive(false);                 // enabled again: still one handler
+        window.SetActive(true);
         var lines = game.Run("tap LOBBY_WINDOW", "tap LOBBY_WINDOW");
         Assert.True(lines.Count(l => l == "[vibrate]") == 4 && !lines.Contains("EVENT:LOBBY_WINDOW"));
         Assert.Contains("EVENT:LOBBY_WINDOW", game.Run("tap LOBBY_WINDOW"));
