@@ -12,6 +12,7 @@ public class EventView : MonoBehaviour
     /// </summary>
     public int canTouchSec = 0;
     private int touch_count;
+    private IDisposable touch_timer;
 
     /// <summary>
     /// シーンが開かれたとき呼ぶ
@@ -34,7 +35,12 @@ public class EventView : MonoBehaviour
 
         if (canTouchSec != 0)
         {
-            Observable.Timer(TimeSpan.FromSeconds(canTouchSec)).Subscribe(_ =>
+            // The timer of an earlier enable is stopped first, so touch goes off canTouchSec after this one.
+            if (null != touch_timer)
+            {
+                touch_timer.Dispose();
+            }
+            touch_timer = Observable.Timer(TimeSpan.FromSeconds(canTouchSec)).Subscribe(_ =>
             {
                 NotTouchSet();
             }).AddTo(this);

@@ -208,6 +208,13 @@ public class ScarePuzzleTests
         game.Run("wait 3.5");
         Assert.False(Shown(Sw + "Switch"));
         Assert.True(Gd.CanTouchFlg && !Go("EVENT_MORTUARY_LIGHT").GetComponent<BoxCollider>().enabled && Gd.GetArchive("archive_diary_4"));
+
+        // Ended early by a call of its own, the prefab's timer goes with it: the event moves on once.
+        game = GameFixture.Continue("SCENE_MORTUARY");
+        game.Run("tap EVENT_MORTUARY_LIGHT");
+        game.Run(Clicks(Sw + "Switch", 3));
+        game.Run("wait 0.1", "send " + F + "PREFAB_LIGHT_ON EndEventInDestoryPrefabAndNextEvent", "wait 1.5");
+        Assert.Equal("日記を手に入れた", Message);
     }
 
     [Fact]
