@@ -105,6 +105,8 @@ public class EventView : MonoBehaviour
             }
             if (now_scene)
             {
+                // The flags then decide, so a CHANGE_SCENE row does not turn on what they keep off.
+                SetTouchInFlg();
                 return true;
             }
             return false;

@@ -319,9 +319,10 @@ public class UIController : MonoBehaviour
         Debug.Log("used_item:" + used_item);
         
          // Fallback to the item equipped when the popup opened, for when the player unequipped it
-         // inside.
+         // inside; one used up since then (a DELETE_ITEM row) has no use left.
          if (string.Empty != used_item &&
              null != used_item && 
+             GameData.GetInstance().GetItem(used_item) &&
              null != GameData.GetInstance().GetItemUseEvent(used_item)) 
          {
              foreach (var item in GameData.GetInstance().GetItemUseEvent(used_item))

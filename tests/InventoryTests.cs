@@ -83,6 +83,12 @@ public class InventoryTests
         Assert.True(GameData.GetInstance().CanTouchFlg);
         game.Run("click Canvas/Header/ItemBtn");
         Assert.Equal("包帯", TextOf(Pop + "ItemDetail/Name"));
+
+        // Taken equipped to its room, Use there runs its event once and uses it up.
+        GameData.GetInstance().SceneString = "SCENE_HOSPITAL_ROOM";
+        GlobalObject.LoadLevelWithString("test", "game");
+        game.Run("wait 1", "click Canvas/Header/ItemBtn", "click " + Pop + "ItemBtn/Use", "wait 3.5");
+        Assert.Equal("日記を手に入れた", TextOf("Canvas/Message/Text"));
     }
 
     [Fact]

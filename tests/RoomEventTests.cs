@@ -209,12 +209,14 @@ public class RoomEventTests
     [Fact]
     public void SceneRowsChangeTheAreaAndLoadScenes()
     {
-        var game = Enter("SCENE_LOBBY", "item_staffroom_key");
+        var game = Enter("SCENE_LOBBY", "item_staffroom_key MAGATAMA_LOBBY");
         var lines = game.Run("tap LOBBY_CORRIDOR");     // EVENT_SHADOW (shared folder) goes on at its Start, then is deleted
         Assert.True(lines.Contains("crete:Prefab/Lobby/EVENT_SHADOW") && !Shown("EVENT_SHADOW"));
         Assert.True(Data.SceneString == "SCENE_LOBBY_BACK" && Near(Cam.eulerAngles.y, 180f));
         Assert.Contains("host: LOBBY_CORRIDOR is not tappable", game.Run("tap LOBBY_CORRIDOR"));
-        lines = game.Run("tap LOBBY_BACK_DOOR", "tap LOBBY_STAFF_DOOR", "wait 0.1");
+        // Back in the lobby, the magatama already taken stays off.
+        Assert.Contains("host: MAGATAMA_LOBBY is not tappable", game.Run("tap LOBBY_BACK_DOOR", "tap MAGATAMA_LOBBY"));
+        lines = game.Run("tap LOBBY_STAFF_DOOR", "wait 0.1");
         Assert.True(Data.SceneString == "SCENE_STAFF_ROOM_DOOR" && Shown("FullImgCanvas/TOUCH_STAFF_ROOM_DOOR(Clone)"));
         Assert.Contains("[sound] stop 84 volume 0.5", lines);            // a room without a track is silent
         lines = game.Run("wait 3.2", "click STAFF_DOOR", "wait 0.1");
