@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Plays the user's part for the example host and the tests: starts the game (save folder, the
-/// game's server, scene "test") and runs the commands of DESIGN.md "The example host", one a line:
+/// game's server, scene "test") and runs the host's commands, one a line:
 /// wait S, click PATH, tap PATH, send PATH METHOD [ARG], tilt X, key NAME, mouse X Y, show [PATH],
 /// load NAME, quit. Every line the game prints (Debug.Log, sounds, URLs) and every answer of the
 /// host is kept in Lines and, when an echo writer is given, written there as it comes.

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// The start: plays Unity's part for the game. Loads scene "test" as on first launch, then reads
+/// Console host: plays Unity's part for the game. Loads scene "test" as on first launch, then reads
 /// commands from stdin, one a line (see CommandRunner), printing the game's lines as they come.
 /// Save data goes to save/ under the current folder.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 15: the debug scene list on the title screen.</summary>
+/// <summary>The debug scene list on the title screen.</summary>
 public class DebugListTests
 {
     [Fact]

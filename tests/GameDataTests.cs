@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GameData's rules that the jobs rest on.</summary>
+/// <summary>GameData's rules that the rest of the game relies on.</summary>
 public class GameDataTests
 {
     private static readonly DateTime AdTime = new DateTime(2020, 1, 2, 3, 4, 5);

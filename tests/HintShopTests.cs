@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 12: hints, the magatama shop, reward videos, the ads timer, the magatama counter.</summary>
+/// <summary>Hints, the magatama shop, reward videos, the ads timer, the magatama counter.</summary>
 public class HintShopTests
 {
     const string Pop = "Canvas/HintPop";

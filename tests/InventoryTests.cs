@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 10: the header popups, the item popup (use and combine) and the records.</summary>
+/// <summary>The header popups, the item popup (use and combine) and the records.</summary>
 public class InventoryTests
 {
     static GameObject Find(string path) => GameObject.Find(path);

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 11: the floor map, its floors and moving between places.</summary>
+/// <summary>The floor map, its floors and moving between places.</summary>
 public class MapTests
 {
     static GameObject Find(string path) => GameObject.Find(path);

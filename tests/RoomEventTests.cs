@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 9: entering rooms, tapping their objects, the event rows and TEXT_ messages (the Lobby, 3D, and the staff room door, 2D).</summary>
+/// <summary>Entering rooms, tapping their objects, the event rows and TEXT_ messages (the Lobby, 3D, and the staff room door, 2D).</summary>
 public class RoomEventTests
 {
     /// <summary>A saved game continued in a room with these space-separated held entries.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 13: random scares, the resume orb, the puzzles and the event prefabs' actions.</summary>
+/// <summary>Random scares, the resume orb, the puzzles and the event prefabs' actions.</summary>
 public class ScarePuzzleTests
 {
     static GameData Gd => GameData.GetInstance();

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 16: the small components and the grid examples.</summary>
+/// <summary>The small components and the grid examples.</summary>
 public class SmallPartsTests
 {
     static CommandRunner Continue(string scene)

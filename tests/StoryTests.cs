@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 14: the opening, the endings' record screen, the diagnosis and ShareEDPop.</summary>
+/// <summary>The opening, the endings' record screen, the diagnosis and ShareEDPop.</summary>
 public class StoryTests
 {
     const string OP = "FullImgCanvas/TOUCH_OP(Clone)", BAD = "FullImgCanvas/TOUCH_ED_BAD(Clone)";

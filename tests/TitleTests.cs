@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 8: the title screen's jobs, then the branches they rest on.</summary>
+/// <summary>The title screen's buttons and settings, then the branches behind them.</summary>
 public class TitleTests
 {
     const string Menu = "FullImgCanvas/TitleMain/";
