@@ -26,7 +26,7 @@ public class ArchiveScript : MonoBehaviour {
         {
             if (GameData.GetInstance().GetArchive(key))
             {
-                GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/ArchiveIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/ArchiveIcon"), Vector3.zero, Quaternion.identity);
                 work.transform.SetParent(ArchiveListBack.transform, false);
                 work.GetComponent<Image>().sprite = GetArchiveSprite(key);
                 // Five icons per row, as in the item popup.

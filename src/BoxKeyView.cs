@@ -46,7 +46,7 @@ public class BoxKeyView : MonoBehaviour {
 
 		Sprite[] sprites = Resources.LoadAll<Sprite>("Event/ExaminationRoomEvent");
         // The child must be named "Icon_" plus the button number, so button 3 changes "Icon_3".
-        Image image = this.transform.FindChild("Icon_" + no).GetComponent<Image>() as Image;
+        Image image = this.transform.FindChild("Icon_" + no).GetComponent<Image>();
         image.sprite = Array.Find(sprites, sprite => sprite.name.Equals("box_icon_0" + set_no));
 
 		// The combination is checked after every press, so a correct sequence triggers an event on

@@ -127,10 +127,10 @@ public class EventController : MonoBehaviour
 						int colorType = UnityEngine.Random.Range (0, 11);
 						if (colorType < 5) {
 
-								GameObject ORB = Instantiate (Resources.Load<GameObject> ("Prefab/ORB_RED"), Vector3.zero, Quaternion.identity)as GameObject; 
+								GameObject ORB = Instantiate (Resources.Load<GameObject> ("Prefab/ORB_RED"), Vector3.zero, Quaternion.identity); 
 								ORB.name = "ORB";
 						} else {
-								GameObject ORB = Instantiate (Resources.Load<GameObject> ("Prefab/ORB_WHITE"), Vector3.zero, Quaternion.identity)as GameObject; 
+								GameObject ORB = Instantiate (Resources.Load<GameObject> ("Prefab/ORB_WHITE"), Vector3.zero, Quaternion.identity); 
 								ORB.name = "ORB";
 						}
 				}
@@ -144,7 +144,7 @@ public class EventController : MonoBehaviour
 		{
 
 				if (!GameData.GetInstance ().SceneString.Equals ("SCENE_MORTUARY_DOOR")) {
-						GameObject TapArea = Instantiate (Resources.Load<GameObject> ("Prefab/TAP_OBJECT"), Vector3.zero, Quaternion.identity)as GameObject;
+						GameObject TapArea = Instantiate (Resources.Load<GameObject> ("Prefab/TAP_OBJECT"), Vector3.zero, Quaternion.identity);
 				}
 
 				//マップないよ
@@ -179,7 +179,7 @@ public class EventController : MonoBehaviour
 						GameObject.Find ("Canvas").GetComponent<UIController> ().DisplayHeader ();
 
 						//部屋名表示
-						GameObject RoomName = Instantiate (Resources.Load<GameObject> ("Prefab/RoomName"), Vector3.zero, Quaternion.identity)as GameObject;
+						GameObject RoomName = Instantiate (Resources.Load<GameObject> ("Prefab/RoomName"), Vector3.zero, Quaternion.identity);
 						// Passing false keeps the prefab's local layout under the canvas;
 						// SetAsFirstSibling draws the room name behind the other UI.
 						RoomName.transform.SetParent (GameObject.Find ("Canvas").transform, false);
@@ -197,7 +197,7 @@ public class EventController : MonoBehaviour
 						// The flashlight is made in the WC and StaffRoom, except on the staff room
 						// door scene.
 						if (!GameData.GetInstance ().SceneString.Equals ("SCENE_STAFF_ROOM_DOOR")) {
-								GameObject FLASH = Instantiate (Resources.Load<GameObject> ("Prefab/FLASH_LIGHT"), Vector3.zero, Quaternion.identity)as GameObject;
+								GameObject FLASH = Instantiate (Resources.Load<GameObject> ("Prefab/FLASH_LIGHT"), Vector3.zero, Quaternion.identity);
 								FLASH.name = "FLASH_LIGHT";
 								// It is parented to FullImage, so EndEvent's prefab broadcast
 								// there reaches it.
@@ -234,7 +234,7 @@ public class EventController : MonoBehaviour
 
 		private void DisplayTutorila1 ()
 		{
-				GameObject Tutorial1 = Instantiate (Resources.Load<GameObject> ("Prefab/Common/Tutrial1"), Vector3.zero, Quaternion.identity)as GameObject;
+				GameObject Tutorial1 = Instantiate (Resources.Load<GameObject> ("Prefab/Common/Tutrial1"), Vector3.zero, Quaternion.identity);
 				Tutorial1.transform.SetParent (GameObject.Find ("Canvas").transform, false);
 		}
 
@@ -604,9 +604,9 @@ public class EventController : MonoBehaviour
 				// A prefab under the current place's folder takes priority over one of the same
 				// name in the shared Prefab folder.
 				if (null != Resources.Load<GameObject> ("Prefab/" + scene + "/" + context)) {
-						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + scene + "/" + context), Vector3.zero, Quaternion.identity)as GameObject; 
+						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + scene + "/" + context), Vector3.zero, Quaternion.identity); 
 				} else {
-						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + context), Vector3.zero, Quaternion.identity)as GameObject; 
+						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + context), Vector3.zero, Quaternion.identity); 
 				}
 
 				Prefab.name = context;
@@ -639,7 +639,7 @@ public class EventController : MonoBehaviour
 		{
 
 
-				string[] not_delete_flgs = not_delete.ToString ().Split (new char [] { ',' });
+				string[] not_delete_flgs = not_delete.Split (new char [] { ',' });
 				List<string> not_delete_flg = new List<string> ();
 				not_delete_flg.AddRange (not_delete_flgs);
 
@@ -700,7 +700,7 @@ public class EventController : MonoBehaviour
 						isRotateCamera = false;
 						Dictionary<string, SceneData.Param> scene_dic = GameData.GetInstance ().GetSceneDic ();
 						if (null != GameObject.Find ("CameraObject/Main Camera")) {
-								GameObject.Find ("CameraObject/Main Camera").GetComponent<Camera> ().fieldOfView = (float)scene_dic [GameData.GetInstance ().SceneString].camera_fov;
+								GameObject.Find ("CameraObject/Main Camera").GetComponent<Camera> ().fieldOfView = scene_dic [GameData.GetInstance ().SceneString].camera_fov;
 								GameObject cameraObj = GameObject.Find ("CameraObject");
 								cameraObj.transform.eulerAngles = new Vector3 (0.0f, cameraObj.transform.eulerAngles.y, cameraObj.transform.eulerAngles.z);
 
@@ -723,7 +723,7 @@ public class EventController : MonoBehaviour
 		{
 
 
-				string[] not_delete_flgs = not_delete.ToString ().Split (new char [] { ',' });
+				string[] not_delete_flgs = not_delete.Split (new char [] { ',' });
 				List<string> not_delete_flg = new List<string> ();
 				not_delete_flg.AddRange (not_delete_flgs);
 
@@ -961,7 +961,7 @@ public class EventController : MonoBehaviour
 		/// </summary>
 		void SetBlackOut ()
 		{
-				GameObject BLACK = Instantiate (Resources.Load<GameObject> ("Prefab/BLACK"), Vector3.zero, Quaternion.identity)as GameObject;
+				GameObject BLACK = Instantiate (Resources.Load<GameObject> ("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
 				BLACK.name = "BLACK";
 
 
@@ -973,7 +973,7 @@ public class EventController : MonoBehaviour
 		/// </summary>
 		void SetBlackIn ()
 		{
-				GameObject BLACK_IN = Instantiate (Resources.Load<GameObject> ("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity)as GameObject;
+				GameObject BLACK_IN = Instantiate (Resources.Load<GameObject> ("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity);
 				BLACK_IN.name = "BLACK_IN";
 				// The script waits half a second for the fade-in before going on.
 				Observable.Timer (System.TimeSpan.FromSeconds (0.5f)).Subscribe (_ => {
@@ -1233,7 +1233,7 @@ public class EventController : MonoBehaviour
 		{
 				// sprite_name holds "sheet,sprite": the first part picks the sheet under Event/,
 				// the second the sprite name.
-				string[] sprite_info = sprite_name.ToString ().Split (new char [] { ',' });
+				string[] sprite_info = sprite_name.Split (new char [] { ',' });
 
 				Sprite[] sprites = Resources.LoadAll<Sprite> ("Event/" + sprite_info [0]);
 				if (null != GameObject.Find (object_name)) {
@@ -1392,7 +1392,7 @@ public class EventController : MonoBehaviour
 				Message.SetActive (false);
 
 				//ランダムイベント
-				GameObject MAIL = Instantiate (Resources.Load<GameObject> ("Prefab/MAIL"), Vector3.zero, Quaternion.identity)as GameObject ; 
+				GameObject MAIL = Instantiate (Resources.Load<GameObject> ("Prefab/MAIL"), Vector3.zero, Quaternion.identity) ; 
 				MAIL.name = "MAIL";
 		}
 
@@ -1416,7 +1416,7 @@ public class EventController : MonoBehaviour
 				Message.SetActive (false);
 
 				//ランダムイベント
-				GameObject MAIL = Instantiate (Resources.Load<GameObject> ("Prefab/BLINDFOLD"), Vector3.zero, Quaternion.identity)as GameObject;
+				GameObject MAIL = Instantiate (Resources.Load<GameObject> ("Prefab/BLINDFOLD"), Vector3.zero, Quaternion.identity);
 				MAIL.name = "BLINDFOLD";
 
 				//実績解除
@@ -1561,7 +1561,7 @@ public class EventController : MonoBehaviour
 						//特別なポップアップ発生！
 						Debug.Log ("5/21だよ！！");
 
-						GameObject speialPop = Instantiate (Resources.Load<GameObject> ("Prefab/StaffRoom/PREFAB_SPECIAL_POP"), Vector3.zero, Quaternion.identity)as GameObject;
+						GameObject speialPop = Instantiate (Resources.Load<GameObject> ("Prefab/StaffRoom/PREFAB_SPECIAL_POP"), Vector3.zero, Quaternion.identity);
 						speialPop.transform.SetParent (FullImage.transform, false);
 
 						//ここでギフト贈与

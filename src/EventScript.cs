@@ -89,7 +89,7 @@ public class EventScript : MonoBehaviour
             }
         }
         //一番最初黒で始める
-        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
         // The name is set so later code can find or destroy the overlay by name.
         effect_obje.name = "BLACK";
 
@@ -196,7 +196,7 @@ public class EventScript : MonoBehaviour
         else if (content_str.Equals("BLACK"))
         {
             sText.SetActive(false);
-            GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
             effect_obje.name = "BLACK";
 
             // Each fade waits a set time before the next row: 0.3 s for BLACK, 2 s for BLACK_IN
@@ -209,7 +209,7 @@ public class EventScript : MonoBehaviour
         else if (content_str.Equals("BLACK_IN"))
         {
             sText.SetActive(false);
-            GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN_OUT"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN_OUT"), Vector3.zero, Quaternion.identity);
             effect_obje.name = "BLACK_IN_OUT";
             Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(_ =>
             {
@@ -219,7 +219,7 @@ public class EventScript : MonoBehaviour
         else if (content_str.Equals("BLACK_FADE"))
         {
             sText.SetActive(false);
-            GameObject black_fade = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_FADE"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject black_fade = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_FADE"), Vector3.zero, Quaternion.identity);
             black_fade.name = "BLACK_FADE";
 
             Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(_ =>
@@ -300,7 +300,7 @@ public class EventScript : MonoBehaviour
         }
         else if (content_str.Equals("PREFAB_BLACK"))
         {
-            GameObject black_fade = Instantiate(Resources.Load<GameObject>("Prefab/PREFAB_BLACK"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject black_fade = Instantiate(Resources.Load<GameObject>("Prefab/PREFAB_BLACK"), Vector3.zero, Quaternion.identity);
             black_fade.name = "PREFAB_BLACK";
 
             PushDisplay();
@@ -458,7 +458,7 @@ public class EventScript : MonoBehaviour
     /// </summary>
     public void PushTop()
     {
-        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/Title/ShareEDPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/Title/ShareEDPop"), Vector3.zero, Quaternion.identity);
         effect_obje.name = "ShareEDPop";
         effect_obje.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
     }

@@ -293,7 +293,7 @@ public class EventView : MonoBehaviour
             {
                 GetComponent<TapGesture>().Tapped -= TouchEvent;
 
-                GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA_3D"), Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA_3D"), Vector3.zero, Quaternion.identity);
                 // The 3D effect is placed at this object's world position.
                 effect_obje.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 
@@ -421,7 +421,7 @@ public class EventView : MonoBehaviour
         }
 
         //取るような演出起動
-        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/GET_MAGATAMA"), Vector3.zero, Quaternion.identity);
         // The effect is a child of this object, so it is removed along with it.
         effect_obje.transform.SetParent(transform, false);
 

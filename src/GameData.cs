@@ -459,7 +459,7 @@ public class GameData
         GameObject canvas = GameObject.Find("Canvas");
         if (null != prefab && null != canvas)
         {
-            GameObject popup = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject popup = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             popup.name = "Achievement";
             popup.transform.SetParent(canvas.transform, false);
             popup.GetComponentInChildren<Text>().text = param.title;

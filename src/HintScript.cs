@@ -103,7 +103,7 @@ public class HintScript : MonoBehaviour {
                     }
                 }
 
-                GameObject hintTitle = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintTitle"), Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject hintTitle = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintTitle"), Vector3.zero, Quaternion.identity);
                 hintTitle.transform.SetParent(this.transform.FindChild("List/HintList/Content"), false);
 
                 hintTitle.name = key2;

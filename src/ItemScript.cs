@@ -47,7 +47,7 @@ public class ItemScript : MonoBehaviour {
         {
             if (GameData.GetInstance().GetItemDic()[key])
             {
-                GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/ItemIcon"), Vector3.zero, Quaternion.identity);
                 work.transform.SetParent(ItemListBack.transform, false);
                 Sprite[] sprite = Resources.LoadAll<Sprite>("img/item/item");
 

@@ -21,14 +21,14 @@ public class MainTitleScript : MonoBehaviour {
 
     public void PushNewGame()
     {
-        GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefab/Title/NewGamePop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefab/Title/NewGamePop"), Vector3.zero, Quaternion.identity);
         prefab.name = "NewGamePop";
         prefab.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
     }
 
     public void PushConfig()
     {
-        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity);
         work.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
         work.name = "ConfigPop";
     }
@@ -51,7 +51,7 @@ public class MainTitleScript : MonoBehaviour {
 
     public void PushShare()
     {
-        GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefab/Title/SharePop"), Vector3.zero, Quaternion.identity);
         prefab.name = "SharePop";
         prefab.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
     }

@@ -16,7 +16,7 @@ public class MapScript : MonoBehaviour {
     {
         string prefab_name = GameData.GetInstance().GetNowMapFloor();
 
-        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + prefab_name), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + prefab_name), Vector3.zero, Quaternion.identity);
 
         work.transform.SetParent(transform, false);
         work.name = "MAP_" + prefab_name;
@@ -88,7 +88,7 @@ public class MapScript : MonoBehaviour {
     void CreateFloorPrefab()
     {
         string prefab_name = GetFloorString();
-        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + prefab_name), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject work = Instantiate(Resources.Load<GameObject>("Prefab/UI/MAP_" + prefab_name), Vector3.zero, Quaternion.identity);
         work.transform.SetParent(transform, false);
         work.name = "MAP_" + prefab_name;
 

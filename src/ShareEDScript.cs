@@ -8,7 +8,7 @@ public class ShareEDScript : MonoBehaviour {
 	/// </summary>
 	public void PushSelect(bool flg){
 		if(flg){
-			GameObject obj = Instantiate (Resources.Load<GameObject> ("Prefab/Title/SharePop"), new Vector3() , Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate (Resources.Load<GameObject> ("Prefab/Title/SharePop"), new Vector3() , Quaternion.identity);
 			obj.name = "SharePop";
 			obj.transform.SetParent(GameObject.Find ("FullImgCanvas").transform,false);
 		}else{

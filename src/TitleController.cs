@@ -37,7 +37,7 @@ public class TitleController : MonoBehaviour {
 		}else{
 			// On any other parameter the attention screen shows with touches disabled, and after 2
 			// seconds the title transition starts.
-			GameObject check = Instantiate(Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject check = Instantiate(Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity);
 			check.name = "Attention";
 			GameData.GetInstance().CanTouchFlg = false;
 			Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(_ =>{
@@ -95,7 +95,7 @@ public class TitleController : MonoBehaviour {
             
             if (string.Empty != scene_dic[GameData.GetInstance().SceneString].touch_prefab)
             {
-                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity);
                 touch.transform.SetParent(FullImage.transform, false);
                 // Sibling index 1 puts the touch areas just after the first child of FullImage.
                 touch.transform.SetSiblingIndex(1);
@@ -117,7 +117,7 @@ public class TitleController : MonoBehaviour {
 
             if (string.Empty != scene_dic[GameData.GetInstance().SceneString].touch_prefab)
             {
-                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity) as GameObject;
+                touch = Instantiate(Resources.Load<GameObject>("Prefab/Touch/" + scene_dic[GameData.GetInstance().SceneString].touch_prefab), Vector3.zero, Quaternion.identity);
                 touch.transform.SetParent(GameObject.Find("View").transform, false);
             }
         }
@@ -129,7 +129,7 @@ public class TitleController : MonoBehaviour {
     /// </summary>
     private void TransformTitleMain()
     {
-		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity);
 		if (!IsInitialized) {
 			GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
 			GooglePlayConnection.ActionPlayerDisconnected += OnPlayerDisconnected;
@@ -161,8 +161,8 @@ public class TitleController : MonoBehaviour {
     /// </summary>
     private void DisplayTitleMain()
     {
-		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity) as GameObject;
-        GameObject title_main = Instantiate(Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
+        GameObject title_main = Instantiate(Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity);
         title_main.name = "TitleMain";
         title_main.transform.SetParent(FullImage.transform, false);
         Destroy(GameObject.Find("Attention"));

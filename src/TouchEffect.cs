@@ -41,7 +41,7 @@ public class TouchEffect : MonoBehaviour
 		worldPosition = this.GetComponent<Camera>().ScreenToWorldPoint (new Vector3 (tap.ScreenPosition.x, tap.ScreenPosition.y, 5.0f));
 		// The effect appears 5 units in front of this object's Camera at the tap point, so this
 		// script must sit on a camera. Each copy is removed after 0.4 seconds.
-		effect_obj = (GameObject)Instantiate (Effect01, worldPosition, Quaternion.identity);
+		effect_obj = Instantiate (Effect01, worldPosition, Quaternion.identity);
 		Destroy (effect_obj, 0.4f);
 
 	}

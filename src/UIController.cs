@@ -172,7 +172,7 @@ public class UIController : MonoBehaviour
         // Remembers the equipped item from before the popup, so an item that was unequipped inside
         // it can still trigger its event on close.
         used_item = GameData.GetInstance().SetItem;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/ItemPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/ItemPop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_ITEM;
         // Index 2 keeps the popup under any later siblings of this transform, such as the ads
@@ -193,7 +193,7 @@ public class UIController : MonoBehaviour
             return;
         }
         GameData.GetInstance().CanTouchFlg = false;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/ArchivePop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/ArchivePop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_ARCHIVE;
         popup.transform.SetSiblingIndex(2);
@@ -217,7 +217,7 @@ public class UIController : MonoBehaviour
         MapButton.RemoveComponent<Blinker>();
         var anim = MapButton.GetComponent<Animator>();
         anim.enabled = true;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/MapPop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_MAP;
         popup.transform.SetSiblingIndex(2);
@@ -234,7 +234,7 @@ public class UIController : MonoBehaviour
             return;
         }
         GameData.GetInstance().CanTouchFlg = false;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_HINT;
         popup.transform.SetSiblingIndex(2);
@@ -251,7 +251,7 @@ public class UIController : MonoBehaviour
             return;
         }
         GameData.GetInstance().CanTouchFlg = false;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/ConfigPop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_CONFIG;
         popup.transform.SetSiblingIndex(2);
@@ -301,7 +301,7 @@ public class UIController : MonoBehaviour
              foreach (var item in GameData.GetInstance().GetItemUseEvent(GameData.GetInstance().SetItem))
              {
                  // Each entry reads "eventKey+placeKey"; entries with no '+' are skipped.
-                 string[] event_info = item.ToString().Split('+');
+                 string[] event_info = item.Split('+');
                  if (event_info.Length < 2)
                  {
                      continue;
@@ -327,7 +327,7 @@ public class UIController : MonoBehaviour
          {
              foreach (var item in GameData.GetInstance().GetItemUseEvent(used_item))
              {
-                 string[] event_info = item.ToString().Split('+');
+                 string[] event_info = item.Split('+');
                  if (event_info.Length < 2)
                  {
                      continue;
@@ -453,7 +453,7 @@ public class UIController : MonoBehaviour
 
         if (GameData.GetInstance().IsDisplayAdsPop)
         {
-            GameObject adspop = Instantiate(Resources.Load<GameObject>("Prefab/UI/AdsPop"), Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject adspop = Instantiate(Resources.Load<GameObject>("Prefab/UI/AdsPop"), Vector3.zero, Quaternion.identity);
             adspop.transform.SetParent(transform, false);
             GameData.GetInstance().IsDisplayAdsPop = false;
         }
@@ -472,7 +472,7 @@ public class UIController : MonoBehaviour
             return;
         }
         GameData.GetInstance().CanTouchFlg = false;
-        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject popup = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintPop"), Vector3.zero, Quaternion.identity);
 		popup.transform.SetParent(transform, false);
         popup.name = BTN_HINT;
         popup.transform.SetSiblingIndex(2);
