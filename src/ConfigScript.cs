@@ -117,8 +117,7 @@ public class ConfigScript : MonoBehaviour {
         if (null == GameObject.Find("Manager")) {
             Destroy(this.gameObject);
         } else {
-            UIController uIController = GameObject.Find("Canvas").GetComponent<UIController>();
-            uIController.ClosePopup(true);
+            GameObject.Find("Canvas").GetComponent<UIController>().ClosePopup(true);
         }
     }
 

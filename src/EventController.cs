@@ -144,7 +144,7 @@ public class EventController : MonoBehaviour
 		{
 
 				if (!GameData.GetInstance ().SceneString.Equals ("SCENE_MORTUARY_DOOR")) {
-						GameObject TapArea = Instantiate (Resources.Load<GameObject> ("Prefab/TAP_OBJECT"), Vector3.zero, Quaternion.identity);
+						Instantiate (Resources.Load<GameObject> ("Prefab/TAP_OBJECT"), Vector3.zero, Quaternion.identity);
 				}
 
 				//マップないよ
@@ -185,8 +185,7 @@ public class EventController : MonoBehaviour
 						RoomName.transform.SetParent (GameObject.Find ("Canvas").transform, false);
 						RoomName.transform.SetAsFirstSibling ();
 
-						Text text = RoomName.GetComponentInChildren<Text> ();
-						text.text = scene_dic [GameData.GetInstance ().SceneString].room_name;
+						RoomName.GetComponentInChildren<Text> ().text = scene_dic [GameData.GetInstance ().SceneString].room_name;
 
 						GameData.GetInstance ().CanTouchFlg = true;
 						GameData.GetInstance ().CanPushUIFlg = true;
@@ -639,9 +638,7 @@ public class EventController : MonoBehaviour
 		{
 
 
-				string[] not_delete_flgs = not_delete.Split (new char [] { ',' });
-				List<string> not_delete_flg = new List<string> ();
-				not_delete_flg.AddRange (not_delete_flgs);
+				List<string> not_delete_flg = new List<string> (not_delete.Split (new char [] { ',' }));
 
 				//プレハブ消去
 				if (!not_delete_flg.Contains ("prefab")) {
@@ -723,9 +720,7 @@ public class EventController : MonoBehaviour
 		{
 
 
-				string[] not_delete_flgs = not_delete.Split (new char [] { ',' });
-				List<string> not_delete_flg = new List<string> ();
-				not_delete_flg.AddRange (not_delete_flgs);
+				List<string> not_delete_flg = new List<string> (not_delete.Split (new char [] { ',' }));
 
 				//プレハブ消去
 				if (not_delete != null && not_delete_flg.Contains ("prefab")) {

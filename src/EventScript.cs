@@ -337,8 +337,7 @@ public class EventScript : MonoBehaviour
             GameObject.Find("Manager").GetComponent<EventController>().SubmitAchievementInNotEvent("17");
         }
 
-        DateTime dt = DateTime.Now;
-        int hour = dt.Hour;
+        int hour = DateTime.Now.Hour;
         // The late-night achievement is granted when the ending is reached between 0:00 and 4:59
         // local time.
         if (0 <= hour && hour < 5)//深夜帯

@@ -22,8 +22,7 @@ public class ShareScript : MonoBehaviour {
 			if(GameData.GetInstance().IsAchievement(key)){
 				// An entry whose point does not parse as an int adds nothing.
 				try{
-					int num = int.Parse(achi[key].point);
-					point += num;
+					point += int.Parse(achi[key].point);
 				}catch(System.Exception e){
 				}
 			}

@@ -129,7 +129,7 @@ public class TitleController : MonoBehaviour {
     /// </summary>
     private void TransformTitleMain()
     {
-		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity);
+		Instantiate(Resources.Load<GameObject>("Prefab/BLACK_IN"), Vector3.zero, Quaternion.identity);
 		if (!IsInitialized) {
 			GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
 			GooglePlayConnection.ActionPlayerDisconnected += OnPlayerDisconnected;
@@ -161,7 +161,7 @@ public class TitleController : MonoBehaviour {
     /// </summary>
     private void DisplayTitleMain()
     {
-		GameObject black = Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
+		Instantiate(Resources.Load<GameObject>("Prefab/BLACK"), Vector3.zero, Quaternion.identity);
         GameObject title_main = Instantiate(Resources.Load<GameObject>("Prefab/Title/TitleMain"), Vector3.zero, Quaternion.identity);
         title_main.name = "TitleMain";
         title_main.transform.SetParent(FullImage.transform, false);

@@ -64,8 +64,7 @@ namespace SimpleSpritePacker
 					}
 					if (this.source is Sprite)
 					{
-						Rect s = (this.source as Sprite).rect;
-						return s.size;
+						return (this.source as Sprite).rect.size;
 					}
 				}
 				else if (this.targetSprite != null)

@@ -428,11 +428,10 @@ namespace UnityEngine
             if (value is Component c && t == typeof(GameObject)) return c.gameObject;
             if (value is string s)
             {
-                var inv = System.Globalization.CultureInfo.InvariantCulture;
                 if (t.IsEnum) return Enum.Parse(t, s, true);
                 if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
                 if (t == typeof(object)) return s;
-                return Convert.ChangeType(s, t, inv);
+                return Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
             }
             if (t == typeof(string)) return value.ToString();
             return Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
@@ -499,8 +498,7 @@ namespace UnityEngine
             try { more = co.routine.MoveNext(); }
             catch (Exception e) { PrintException(e); }
             if (!more) { co.done = true; coroutines.Remove(co); return; }
-            object y = co.routine.Current;
-            switch (y)
+            switch (co.routine.Current)
             {
                 case Coroutine c: co.waitFor = c; break;
                 case WWW w: co.waitFor = w; break;

@@ -157,7 +157,6 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
     private IEnumerator Answer(Func<Action<BillingResult>> handlers, BillingResult result)
     {
         yield return null;
-        Action<BillingResult> h = handlers();
-        if (h != null) h(result);
+        handlers()?.Invoke(result);
     }
 }

@@ -88,8 +88,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
     public void Connect(string accountName)
     {
         Debug.Log("Google Play: no Google Play services on this machine, sign-in failed");
-        GooglePlayConnectionResult result = new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SERVICE_MISSING };
-        if (ActionConnectionResultReceived != null) ActionConnectionResultReceived(result);
+        ActionConnectionResultReceived?.Invoke(new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SERVICE_MISSING });
     }
 }
 
