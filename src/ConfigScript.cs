@@ -71,8 +71,8 @@ public class ConfigScript : MonoBehaviour {
         // Reads whichever toggle is active, so each group needs exactly one toggle on; First
         // throws when none is active.
         if (kind.Equals("BGM")) {
-            string name = toggleGroupBGM.ActiveToggles().First().name;  //アクティブなトグルを取得
-            if(name.Equals("ON")){
+            string toggle_name = toggleGroupBGM.ActiveToggles().First().name;  //アクティブなトグルを取得
+            if(toggle_name.Equals("ON")){
                 GameData.GetInstance().IsBGM = true;
                 // Turning BGM back on calls the play methods with an empty name and zero volume,
                 // leaving the choice of track to SoundController.
@@ -85,15 +85,15 @@ public class ConfigScript : MonoBehaviour {
                 SoundController.GetInstance().StopEnvironmentalBGM();
             }
         } else if(kind.Equals("SE")){
-            string name = toggleGroupSE.ActiveToggles().First().name;
-            if (name.Equals("ON")) {
+            string toggle_name = toggleGroupSE.ActiveToggles().First().name;
+            if (toggle_name.Equals("ON")) {
                 GameData.GetInstance().IsSE = true;
             } else {
                 GameData.GetInstance().IsSE = false;
             }
         } else if( kind.Equals("VIBRATE")) {
-            string name = toggleGroupVIBRATE.ActiveToggles().First().name;
-            if (name.Equals("ON")) {
+            string toggle_name = toggleGroupVIBRATE.ActiveToggles().First().name;
+            if (toggle_name.Equals("ON")) {
                 GameData.GetInstance().IsVIBRATE = true;
             } else {
                 GameData.GetInstance().IsVIBRATE = false;

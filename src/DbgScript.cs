@@ -18,15 +18,15 @@ public class DbgScript : MonoBehaviour
 
         SceneData scenedata = Resources.Load<SceneData>("Xml/Data/SceneData");
 
-        Dictionary<string, SceneData.Param> d = new Dictionary<string, SceneData.Param>();
+        Dictionary<string, SceneData.Param> scene_dic = new Dictionary<string, SceneData.Param>();
 
         foreach (var data in scenedata.list)
         {
             // Add throws on a repeated scene_key, so keys in SceneData must be unique.
-            d.Add(data.scene_key, data);
+            scene_dic.Add(data.scene_key, data);
         }
 
-        foreach (var key in d.Keys)
+        foreach (var key in scene_dic.Keys)
         {
             //prefab(onj) 生成
             RectTransform item = Instantiate<RectTransform>(this.prefab);
@@ -35,7 +35,7 @@ public class DbgScript : MonoBehaviour
             // Each button gets the key it loads and shows the scene's description.
             item.GetComponent<DbgListBtn>().scene_key = key;
             Text txt = item.GetComponentInChildren<Text>();
-            txt.text = d[key].scene_content;
+            txt.text = scene_dic[key].scene_content;
         }
     }
 }

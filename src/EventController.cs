@@ -479,16 +479,16 @@ public class EventController : MonoBehaviour
 		/// <summary>
 		/// フルスクリーン表示
 		/// </summary>
-		void DisplayFullImage (string context, string sprite_name)
+		void DisplayFullImage (string sprite_name, string folder)
 		{
-				Debug.Log ("context:" + context);
+				Debug.Log ("context:" + sprite_name);
 
 				FullImage.transform.FindChild ("Image").GetComponent<Image> ().enabled = true;
-				Sprite[] sprites = Resources.LoadAll<Sprite> ("Event/" + sprite_name);
+				Sprite[] sprites = Resources.LoadAll<Sprite> ("Event/" + folder);
 				// Array.Find returns null when no sprite in Event/<other> has the name in content,
 				// leaving the image blank.
 				FullImage.transform.FindChild ("Image").GetComponent<Image> ().sprite = Array.Find (sprites, (Sprite sprite) => {
-						return sprite.name.Equals (context);
+						return sprite.name.Equals (sprite_name);
 				});
 
 				SetEventNo ();
@@ -595,15 +595,15 @@ public class EventController : MonoBehaviour
 
 		void CreatePrefab (string context, string parent)
 		{
-				string scene = GameData.GetInstance ().GetNowPlaceKey ();
+				string place = GameData.GetInstance ().GetNowPlaceKey ();
 
-				Debug.Log ("crete:Prefab/" + scene + "/" + context);
+				Debug.Log ("crete:Prefab/" + place + "/" + context);
 
 				GameObject Prefab = null;
 				// A prefab under the current place's folder takes priority over one of the same
 				// name in the shared Prefab folder.
-				if (null != Resources.Load<GameObject> ("Prefab/" + scene + "/" + context)) {
-						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + scene + "/" + context), Vector3.zero, Quaternion.identity); 
+				if (null != Resources.Load<GameObject> ("Prefab/" + place + "/" + context)) {
+						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + place + "/" + context), Vector3.zero, Quaternion.identity); 
 				} else {
 						Prefab = Instantiate (Resources.Load<GameObject> ("Prefab/" + context), Vector3.zero, Quaternion.identity); 
 				}
@@ -1274,18 +1274,18 @@ public class EventController : MonoBehaviour
 		/// </summary>
 		void ShakeCamera (string context)
 		{
-				float f = 0;
-				if (float.TryParse (context, out f)) {
+				float shake_sec = 0;
+				if (float.TryParse (context, out shake_sec)) {
 						FullImage.BroadcastMessage ("Shake", SendMessageOptions.DontRequireReceiver);
-						iTween.ShakePosition (GameObject.Find ("CameraObject/Main Camera"), iTween.Hash ("x", 0.5f, "y", 0.5f, "time", f));
+						iTween.ShakePosition (GameObject.Find ("CameraObject/Main Camera"), iTween.Hash ("x", 0.5f, "y", 0.5f, "time", shake_sec));
 						// Vibration fires alongside the shake, or is skipped if off; the script
-						// waits for the shake time f before going on.
+						// waits for the shake time before going on.
 						if (GameData.GetInstance ().IsVIBRATE) {
 								Handheld.Vibrate ();
 								VibrateScript.vibrate (1);
 						}
 
-						Observable.Timer (System.TimeSpan.FromSeconds (f)).Subscribe (_ => {
+						Observable.Timer (System.TimeSpan.FromSeconds (shake_sec)).Subscribe (_ => {
 								SetEventNo ();
 
 						});
@@ -1411,8 +1411,8 @@ public class EventController : MonoBehaviour
 				Message.SetActive (false);
 
 				//ランダムイベント
-				GameObject MAIL = Instantiate (Resources.Load<GameObject> ("Prefab/BLINDFOLD"), Vector3.zero, Quaternion.identity);
-				MAIL.name = "BLINDFOLD";
+				GameObject blindfold = Instantiate (Resources.Load<GameObject> ("Prefab/BLINDFOLD"), Vector3.zero, Quaternion.identity);
+				blindfold.name = "BLINDFOLD";
 
 				//実績解除
 				SubmitAchievementInNotEvent ("4");

@@ -80,12 +80,12 @@ public class EventScript : MonoBehaviour
         }
 
         data = Resources.Load("Xml/Data/EventData") as EventData;
-        foreach (EventData.Param sp in data.list)
+        foreach (EventData.Param param in data.list)
         {
             // Rows of other places are skipped, and a repeated "no" keeps the first row read.
-            if (sp.event_key.Equals(place) && !event_dic.ContainsKey(sp.no))
+            if (param.event_key.Equals(place) && !event_dic.ContainsKey(param.no))
             {
-                event_dic.Add(sp.no, sp);
+                event_dic.Add(param.no, param);
             }
         }
         //一番最初黒で始める
@@ -300,8 +300,8 @@ public class EventScript : MonoBehaviour
         }
         else if (content_str.Equals("PREFAB_BLACK"))
         {
-            GameObject black_fade = Instantiate(Resources.Load<GameObject>("Prefab/PREFAB_BLACK"), Vector3.zero, Quaternion.identity);
-            black_fade.name = "PREFAB_BLACK";
+            GameObject prefab_black = Instantiate(Resources.Load<GameObject>("Prefab/PREFAB_BLACK"), Vector3.zero, Quaternion.identity);
+            prefab_black.name = "PREFAB_BLACK";
 
             PushDisplay();
         }
@@ -359,7 +359,7 @@ public class EventScript : MonoBehaviour
         // The rate starts at 50 and adds the points of each achievement earned; a point value that
         // is not a number adds nothing. Example: with earned points of 20, 20 and 10 it shows
         // 100%.
-        int ach_cnt = 50;
+        int achievement_rate = 50;
         Dictionary<string, AchievementData.Param> ach_dic = GameData.GetInstance().GetAchievementDic();
         foreach (string key in ach_dic.Keys)
         {
@@ -368,8 +368,7 @@ public class EventScript : MonoBehaviour
                 //点数加算
                 try
                 {
-                    int point = int.Parse(ach_dic[key].point);
-                    ach_cnt += point;
+                    achievement_rate += int.Parse(ach_dic[key].point);
                 }
                 catch { }
             }
@@ -381,14 +380,14 @@ public class EventScript : MonoBehaviour
         analytics.LogEvent(new EventHitBuilder()
             .SetEventCategory("AchievementRate")
             .SetEventAction("Rate")
-            .SetEventLabel(ach_cnt.ToString() + "%")
+            .SetEventLabel(achievement_rate.ToString() + "%")
             .SetEventValue(1));
 
         //点数表示
-        Recode.transform.FindChild("Point").GetComponent<Text>().text = ach_cnt.ToString() + "%";
+        Recode.transform.FindChild("Point").GetComponent<Text>().text = achievement_rate.ToString() + "%";
 
         // Only exactly 100 grants this; a total above 100 does not.
-        if (ach_cnt == 100)
+        if (achievement_rate == 100)
         {
             GameObject.Find("Manager").GetComponent<EventController>().SubmitAchievementInNotEvent("18");
         }
@@ -457,9 +456,9 @@ public class EventScript : MonoBehaviour
     /// </summary>
     public void PushTop()
     {
-        GameObject effect_obje = Instantiate(Resources.Load<GameObject>("Prefab/Title/ShareEDPop"), Vector3.zero, Quaternion.identity);
-        effect_obje.name = "ShareEDPop";
-        effect_obje.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
+        GameObject share_pop = Instantiate(Resources.Load<GameObject>("Prefab/Title/ShareEDPop"), Vector3.zero, Quaternion.identity);
+        share_pop.name = "ShareEDPop";
+        share_pop.transform.SetParent(GameObject.Find("FullImgCanvas").transform, false);
     }
 
     public void PlaySE(string se_name)

@@ -53,7 +53,7 @@ public class HintScript : MonoBehaviour {
 		AndroidInAppPurchaseManager.Client.AddProduct("mueitou_magatama_40");        
 		AndroidInAppPurchaseManager.Instance.LoadStore(key);
 
-        Dictionary<string, HintData.Param> d = GameData.GetInstance().GetHintDic();
+        Dictionary<string, HintData.Param> hint_dic = GameData.GetInstance().GetHintDic();
 
         int count = 0;
 
@@ -70,15 +70,15 @@ public class HintScript : MonoBehaviour {
             }
         }).AddTo(this);
 
-        foreach(string key2 in d.Keys) {
+        foreach(string hint_no in hint_dic.Keys) {
             // An empty place_name shows the hint in every place.
-            if (GameData.GetInstance().GetNowPlaceKey().Equals(d[key2].place_name) || d [key2].place_name.Equals (string.Empty)) {
-				print ("place:" + d [key2].place_name);
-                if (!d[key2].scene_name.Equals(string.Empty) )
+            if (GameData.GetInstance().GetNowPlaceKey().Equals(hint_dic[hint_no].place_name) || hint_dic [hint_no].place_name.Equals (string.Empty)) {
+				print ("place:" + hint_dic [hint_no].place_name);
+                if (!hint_dic[hint_no].scene_name.Equals(string.Empty) )
                 {
 					Debug.Log("A:");
                     List<string> scene_list = new List<string>();
-                    scene_list.AddRange(d[key2].scene_name);
+                    scene_list.AddRange(hint_dic[hint_no].scene_name);
                     // The hint is kept if its scene list holds an empty entry, which stands for
                     // any scene, or the current scene.
                     if (!scene_list.Contains(string.Empty) && !scene_list.Contains(GameData.GetInstance().SceneString))
@@ -87,18 +87,18 @@ public class HintScript : MonoBehaviour {
                     }
                 }
                 // A set no_flg_name hides the hint, so it can be withdrawn once its step is done.
-                if (d[key2].no_flg_name != string.Empty && GameData.GetInstance().GetEventFlg(d[key2].no_flg_name)) {
+                if (hint_dic[hint_no].no_flg_name != string.Empty && GameData.GetInstance().GetEventFlg(hint_dic[hint_no].no_flg_name)) {
                     continue;
                 }
 
-                if (d[key2].exist_flg_name != string.Empty) {
+                if (hint_dic[hint_no].exist_flg_name != string.Empty) {
                     // A name holding "item_" must equal the item currently set; any other name is
                     // read as an event flag that must be on.
-                    if (d[key2].exist_flg_name.Contains("item_")) {
-                        if (!GameData.GetInstance().SetItem.Equals(d[key2].exist_flg_name)) {
+                    if (hint_dic[hint_no].exist_flg_name.Contains("item_")) {
+                        if (!GameData.GetInstance().SetItem.Equals(hint_dic[hint_no].exist_flg_name)) {
                             continue;
                         }
-                    } else if (!GameData.GetInstance().GetEventFlg(d[key2].exist_flg_name)) {
+                    } else if (!GameData.GetInstance().GetEventFlg(hint_dic[hint_no].exist_flg_name)) {
                         continue;
                     }
                 }
@@ -106,8 +106,8 @@ public class HintScript : MonoBehaviour {
                 GameObject hintTitle = Instantiate(Resources.Load<GameObject>("Prefab/UI/HintTitle"), Vector3.zero, Quaternion.identity);
                 hintTitle.transform.SetParent(this.transform.FindChild("List/HintList/Content"), false);
 
-                hintTitle.name = key2;
-                hintTitle.GetComponent<HintTitleScript> ().SetInfo (key2);
+                hintTitle.name = hint_no;
+                hintTitle.GetComponent<HintTitleScript> ().SetInfo (hint_no);
                 count++;
             }
         }

@@ -76,7 +76,7 @@ public class ItemScript : MonoBehaviour {
         if (string.Empty != select_item_key)
         {
             // Clears the dimmed tint on the earlier pick before any new one is tinted.
-            ItemListBack.transform.FindChild(select_item_key).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+            ItemListBack.transform.FindChild(select_item_key).GetComponent<Image>().color = Color.white;
         }
 
         // Tapping the selected item again deselects it; in combine mode this also hides the result
@@ -108,14 +108,14 @@ public class ItemScript : MonoBehaviour {
                 ItemBtn.SetActive(true);
                 Sprite[] sprite = Resources.LoadAll<Sprite>("img/ui");
                 ItemBtn.transform.FindChild("Use").GetComponent<Image>().sprite = Array.Find(sprite, s => s.name.Equals("item_button_use"));
-                Sprite[] sprite2 = Resources.LoadAll<Sprite>("img/item/item");
+                Sprite[] item_sprites = Resources.LoadAll<Sprite>("img/item/item");
 
-                if (null == Array.Find(sprite2, s => s.name.Equals(item_name)))
+                if (null == Array.Find(item_sprites, s => s.name.Equals(item_name)))
                 {
-                    sprite2 = Resources.LoadAll<Sprite>("img/item/item2");
+                    item_sprites = Resources.LoadAll<Sprite>("img/item/item2");
                 }
 
-                ItemDetail.transform.FindChild("Image").GetComponent<Image>().sprite = Array.Find(sprite2, s => s.name.Equals(item_name));
+                ItemDetail.transform.FindChild("Image").GetComponent<Image>().sprite = Array.Find(item_sprites, s => s.name.Equals(item_name));
                 ItemDetail.transform.FindChild("Text").GetComponent<Text>().text = GameData.GetInstance().GetItemDetailContext(item_name);
                 ItemDetail.transform.FindChild("Name").GetComponent<Text>().text = GameData.GetInstance().GetItemDetailName(item_name);
                 ItemBtn.transform.FindChild("Match").GetComponent<Button>().interactable = true;
@@ -169,7 +169,7 @@ public class ItemScript : MonoBehaviour {
             ItemBtn.SetActive(false);
             if (string.Empty != select_item_key)
             {
-                ItemListBack.transform.FindChild(select_item_key).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+                ItemListBack.transform.FindChild(select_item_key).GetComponent<Image>().color = Color.white;
             }
             // The first combine item becomes the selection again, and SelectItem then re-shows its
             // detail.
@@ -220,10 +220,10 @@ public class ItemScript : MonoBehaviour {
             MatchDetail.transform.FindChild("After/Text").GetComponent<Text>().enabled = false;
             MatchDetail.transform.FindChild("Text").GetComponent<Text>().enabled = false;
 
-            Sprite[] sprite2 = Resources.LoadAll<Sprite>("img/ui");
+            Sprite[] ui_sprites = Resources.LoadAll<Sprite>("img/ui");
             // The Use button turns into a back button while combining, and PushItemUse reads it as
             // Back.
-            ItemBtn.transform.FindChild("Use").GetComponent<Image>().sprite = Array.Find(sprite2, s => s.name.Equals("item_back"));
+            ItemBtn.transform.FindChild("Use").GetComponent<Image>().sprite = Array.Find(ui_sprites, s => s.name.Equals("item_back"));
             
             isUse = false;
         }

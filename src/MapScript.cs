@@ -46,9 +46,9 @@ public class MapScript : MonoBehaviour {
         Destroy(transform.FindChild("MAP_" + GetFloorString()).gameObject);
 
         --now_floor_num;
-        if (now_floor_num < 0)
+        if (now_floor_num < B1)
         {
-            now_floor_num = 2;
+            now_floor_num = F2;
         }
 
         CreateFloorPrefab();
@@ -59,9 +59,9 @@ public class MapScript : MonoBehaviour {
         Destroy(transform.FindChild("MAP_" + GetFloorString()).gameObject);
 
         ++now_floor_num;
-        if (2 < now_floor_num)
+        if (F2 < now_floor_num)
         {
-            now_floor_num = 0;
+            now_floor_num = B1;
         }
 
         CreateFloorPrefab();
@@ -114,11 +114,11 @@ public class MapScript : MonoBehaviour {
             GameData.GetInstance().DiagnosisPlace = place_name;
         }
 
-        foreach (int num in sort_list)
+        foreach (int scene_no in sort_list)
         {
-            if (GameData.GetInstance().IsSceneDecisionFlg(place_scene_array[num]))
+            if (GameData.GetInstance().IsSceneDecisionFlg(place_scene_array[scene_no]))
             {
-                GameData.GetInstance().SceneString = place_scene_array[num];
+                GameData.GetInstance().SceneString = place_scene_array[scene_no];
                 // The scene is only recorded here; loading follows after the interstitial ad.
                 GameObject.Find("AdfurikunUtility").GetComponent<AdfrikunScript>().ShowAdfurikunIntersAd(1);
                 return;

@@ -37,8 +37,8 @@ public class TitleController : MonoBehaviour {
 		}else{
 			// On any other parameter the attention screen shows with touches disabled, and after 2
 			// seconds the title transition starts.
-			GameObject check = Instantiate(Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity);
-			check.name = "Attention";
+			GameObject attention = Instantiate(Resources.Load<GameObject>("Prefab/Title/Attention"), Vector3.zero, Quaternion.identity);
+			attention.name = "Attention";
 			GameData.GetInstance().CanTouchFlg = false;
 			Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(_ =>{
 					TransformTitleMain();

@@ -31,7 +31,7 @@ public class UIController : MonoBehaviour
 
     private bool isTouchFlg = true;
 
-    GameObject[] respawns;
+    GameObject[] uiButtons;
 
     GoogleAnalyticsV4 analytics;
 
@@ -46,7 +46,7 @@ public class UIController : MonoBehaviour
 
         // Buttons are collected once, so a UIButton created after this call is not enabled or
         // disabled by the flag.
-        respawns = GameObject.FindGameObjectsWithTag("UIButton");
+        uiButtons = GameObject.FindGameObjectsWithTag("UIButton");
 
         // Polls CanPushUIFlg every frame and fires when it changes, making every tagged button
         // interactable or not; AddTo ends the subscription when this object is destroyed.
@@ -56,7 +56,7 @@ public class UIController : MonoBehaviour
                     {
                         if (GameData.GetInstance().CanPushUIFlg)
                         {
-                            foreach (var button in respawns)
+                            foreach (var button in uiButtons)
                             {
                                 if (null != button && null != button.GetComponent<Button>())
                                 {
@@ -66,7 +66,7 @@ public class UIController : MonoBehaviour
                         }
                         else
                         {
-                            foreach (var button in respawns)
+                            foreach (var button in uiButtons)
                             {
                                 if (null != button && null != button.GetComponent<Button>())
                                 {

@@ -10,7 +10,7 @@ public class HintShopTests
     const string Pop = "Canvas/HintPop";
 
     static bool Active(string path) => GameObject.Find(path) != null;
-    static string Text(CommandRunner game, string path) =>
+    static string ShowLine(CommandRunner game, string path) =>
         game.Run("show " + path).First(l => l.StartsWith(path + " ") || l == path);
     static List<string> Rows(CommandRunner game) =>
         game.Run("show " + Pop + "/List/HintList/Content").Skip(1).Where(l => l.Count(c => c == '/') == 5).ToList();
@@ -38,12 +38,12 @@ public class HintShopTests
         d.AddPayMagatama(1);
         foreach (var no in new[] { "1", "3", "4", "5" }) d.SetHintRelease(no);
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/List/HintList/Content/2");
-        Assert.Equal(Pop + "/MagatamaPop/Count text=\"×1\"", Text(game, Pop + "/MagatamaPop/Count"));
+        Assert.Equal(Pop + "/MagatamaPop/Count text=\"×1\"", ShowLine(game, Pop + "/MagatamaPop/Count"));
         game.Run("click " + Pop + "/MagatamaPop/Select/Yes");
         Assert.Equal(3, GameData.GetInstance().GetAllMagatama());
         Assert.Equal(1, GameData.GetInstance().GetPayMagatama());
         Assert.True(GameData.GetInstance().IsHintRelease("2"));
-        Assert.Equal(Pop + "/Content/Text text=\"受付を調べよう\"", Text(game, Pop + "/Content/Text"));
+        Assert.Equal(Pop + "/Content/Text text=\"受付を調べよう\"", ShowLine(game, Pop + "/Content/Text"));
         Assert.Contains("event GameCenterAchievement/Unlocked/No:13/1", Hits());
         game.Run("click " + Pop + "/Content/Close");
         Assert.Contains(Pop + "/List/HintList/Content/2/Magatama text=\"済\"", game.Run("show " + Pop + "/List"));
@@ -60,7 +60,7 @@ public class HintShopTests
         game.Run("click Canvas/Header/HintBtn", "wait 1", "click " + Pop + "/List/StoreBtn");
         Assert.False(Active(Pop + "/List"));
         for (int i = 1; i <= 5; i++)
-            Assert.Equal(Pop + "/Shop/" + i + "/Price text=\"¥ 0\"", Text(game, Pop + "/Shop/" + i + "/Price"));
+            Assert.Equal(Pop + "/Shop/" + i + "/Price text=\"¥ 0\"", ShowLine(game, Pop + "/Shop/" + i + "/Price"));
         Assert.False(PlayerPrefs.HasKey("user_id"));
         game.Run("click " + Pop + "/Shop/1", "wait 1");
         Assert.True(PlayerPrefs.HasKey("user_id"));
@@ -116,11 +116,11 @@ public class HintShopTests
     {
         var game = GameFixture.Continue("SCENE_LOBBY");
         game.Run("click Canvas/Header/HintBtn", "wait 1");
-        Assert.Equal(Pop + "/Magatama text=\"3\"", Text(game, Pop + "/Magatama"));
+        Assert.Equal(Pop + "/Magatama text=\"3\"", ShowLine(game, Pop + "/Magatama"));
         game.Run("click " + Pop + "/Ads");
-        Assert.Equal(Pop + "/Magatama text=\"4\"", Text(game, Pop + "/Magatama"));
+        Assert.Equal(Pop + "/Magatama text=\"4\"", ShowLine(game, Pop + "/Magatama"));
         game.Run("click " + Pop + "/List/HintList/Content/2", "click " + Pop + "/MagatamaPop/Select/Yes");
-        Assert.Equal(Pop + "/Magatama text=\"3\"", Text(game, Pop + "/Magatama"));
+        Assert.Equal(Pop + "/Magatama text=\"3\"", ShowLine(game, Pop + "/Magatama"));
     }
 
     // ---- which hints a room lists ----

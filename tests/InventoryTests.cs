@@ -10,7 +10,7 @@ public class InventoryTests
     static string TextOf(string path) => Find(path).GetComponent<Text>().text;
     static bool Shown(string path) => Find(path) != null;
     const string Pop = "Canvas/ItemPop/";
-    static readonly string[] Pair = { "item_staffroom_key", "item_scissors", "item_bandage_roll", "item_bandage" };
+    static readonly string[] HeldItems = { "item_staffroom_key", "item_scissors", "item_bandage_roll", "item_bandage" };
 
     [Fact]
     public void HeaderButtonsOpenSwapAndClosePopups()
@@ -45,7 +45,7 @@ public class InventoryTests
     [Fact]
     public void ItemsShowSelectAndUse()
     {
-        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", new[] { "item_lamp_key", "item_box_key" }.Concat(Pair).ToArray());
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", new[] { "item_lamp_key", "item_box_key" }.Concat(HeldItems).ToArray());
         game.Run("click Canvas/Header/ItemBtn");
         var icons = Find(Pop + "ItemListBack").transform.Cast<Transform>().ToList();
         Assert.Equal(new[] { "item_staffroom_key", "item_lamp_key", "item_box_key", "item_scissors", "item_bandage_roll", "item_bandage" }, icons.Select(t => t.name));
@@ -76,7 +76,7 @@ public class InventoryTests
     [Fact]
     public void UseOutsideItsPlaceOnlyEquipsAndReopensSelected()
     {
-        var game = GameFixture.Continue("SCENE_WC", Pair);
+        var game = GameFixture.Continue("SCENE_WC", HeldItems);
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_bandage", "click " + Pop + "ItemBtn/Use", "wait 0.2");
         Assert.Equal("item_bandage", GameData.GetInstance().SetItem);
         Assert.False(Shown("Canvas/Message"));
@@ -94,7 +94,7 @@ public class InventoryTests
     [Fact]
     public void CombiningMakesTheNewItem()
     {
-        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", Pair.Take(3).ToArray());
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", HeldItems.Take(3).ToArray());
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_scissors", "click " + Pop + "ItemBtn/Match");
         Assert.Equal("はさみ", TextOf(Pop + "MatchDetail/Before/Text"));
         Assert.Equal("item_back", Find(Pop + "ItemBtn/Use").GetComponent<Image>().sprite.name);
@@ -117,7 +117,7 @@ public class InventoryTests
     [Fact]
     public void CombineBranches()
     {
-        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", Pair);
+        var game = GameFixture.Continue("SCENE_HOSPITAL_ROOM", HeldItems);
         game.Run("click Canvas/Header/ItemBtn", "click " + Pop + "ItemListBack/item_scissors", "click " + Pop + "ItemBtn/Match");
         var fail = Find(Pop + "MatchDetail/Text").GetComponent<Text>();
         // The base itself as partner clears the pick.

@@ -17,14 +17,14 @@ public class RoomEventTests
     static float Fov => Find("CameraObject/Main Camera").GetComponent<Camera>().fieldOfView;
     static GameData Data => GameData.GetInstance();
     static bool Near(float a, float b) => System.Math.Abs(a - b) < 0.1f;
-    static string Texture => Find("View/Sphere").GetComponent<MeshRenderer>().material.mainTexture.name;
+    static string SphereTexture => Find("View/Sphere").GetComponent<MeshRenderer>().material.mainTexture.name;
     static bool Hit(string no) => Find("GAv4").GetComponent<GoogleAnalyticsV4>().hits.Contains("event GameCenterAchievement/Unlocked/No:" + no + "/1");
 
     [Fact]
     public void EnteringTheLobbySetsUpThe3DRoom()
     {
         var game = Enter("SCENE_LOBBY");
-        Assert.True(Fov == 60f && Texture == "lobby" && !FullImage.enabled && Shown("View/TOUCH_LOBBY(Clone)/LOBBY_COUNTER"));
+        Assert.True(Fov == 60f && SphereTexture == "lobby" && !FullImage.enabled && Shown("View/TOUCH_LOBBY(Clone)/LOBBY_COUNTER"));
         Assert.True(Shown("TAP_OBJECT(Clone)") && Shown("Canvas/Header/ItemBtn") && !Shown("Canvas/Header/MapButton") && !Shown("FLASH_LIGHT"));
         Assert.Equal("受付", Find("Canvas/RoomName(Clone)/Text").GetComponent<Text>().text);
         Assert.Equal(0, Find("Canvas/RoomName(Clone)").transform.GetSiblingIndex());
@@ -144,7 +144,7 @@ public class RoomEventTests
 
         Data.IsVIBRATE = false;
         var lines = game.Run("tap LOBBY_WINDOW", "tap LOBBY_WINDOW", "tap LOBBY_WINDOW");
-        Assert.True(Texture == "lobby_dark" && Shown("BLACK") && Shown("BLACK_IN") && !lines.Contains("[vibrate]"));
+        Assert.True(SphereTexture == "lobby_dark" && Shown("BLACK") && Shown("BLACK_IN") && !lines.Contains("[vibrate]"));
         game.Run("wait 0.1");
         Assert.True(Cam.eulerAngles.y > 90f);
         game.Run("wait 0.5");                                   // BLACK_IN's half second, then the shake's
