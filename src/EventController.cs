@@ -1032,7 +1032,7 @@ public class EventController : MonoBehaviour
 				}
 				try {
 						int count = int.Parse (context);
-						// If count is not a number, int.Parse throws first and the chain stops here.
+						// If count is not a number, int.Parse throws and the chain stops here.
 						Handheld.Vibrate ();
 						VibrateScript.vibrate (count);
 				} catch {
@@ -1315,8 +1315,7 @@ public class EventController : MonoBehaviour
 		{ 
 				float vol = 0;
 				if (float.TryParse (volume, out vol)) {
-						// A volume of 0 or an unset number means the default; each sound kind has
-						// its own default.
+						// A volume of 0 plays at 0.5; text that is not a number plays at 1.
 						if (vol == 0) {
 								vol = 0.5f;
 						}

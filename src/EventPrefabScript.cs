@@ -131,7 +131,7 @@ public class EventPrefabScript : MonoBehaviour {
 	}
 
 	public void VibrateEvent(float time){
-        // sec is not used for the vibration length; the setting alone decides whether the device
+        // time is not used for the vibration length; the setting alone decides whether the device
         // vibrates.
         if(!GameData.GetInstance().IsVIBRATE) { return; }
 		Handheld.Vibrate(); // モバイル端末を振動させる

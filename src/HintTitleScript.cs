@@ -38,7 +38,7 @@ public class HintTitleScript : MonoBehaviour {
         else
         {
             Magatamaobject.GetComponent<Text>().text = "×" + GameData.GetInstance().GetHintMagatama(no);
-            BackObject.GetComponent<Image>().sprite = System.Array.Find<Sprite>(hint_sprite_list, (sprite) => sprite.name.Equals("hint_thinking"));;
+            BackObject.GetComponent<Image>().sprite = System.Array.Find<Sprite>(hint_sprite_list, (sprite) => sprite.name.Equals("hint_thinking"));
         }
     }
 

@@ -211,7 +211,6 @@ public class UIController : MonoBehaviour
             return;
         }
         GameData.GetInstance().CanTouchFlg = false;
-        GameData.GetInstance().CanTouchFlg = false;
 
         // Opening the map stops the blink that UpdateUI started and turns the animator back on.
         MapButton.RemoveComponent<Blinker>();
@@ -295,7 +294,6 @@ public class UIController : MonoBehaviour
         }
 
          if (string.Empty != GameData.GetInstance().SetItem &&
-             null != GameData.GetInstance().GetItemUseEvent(GameData.GetInstance().SetItem) &&
              null != GameData.GetInstance().GetItemUseEvent(GameData.GetInstance().SetItem))
          {
              foreach (var item in GameData.GetInstance().GetItemUseEvent(GameData.GetInstance().SetItem))
@@ -346,8 +344,8 @@ public class UIController : MonoBehaviour
     }
 
     /// <summary>
-    /// With flg true an interstitial ad is shown first; ClosePopupAfterAds is presumably then
-    /// called back from the ad side, and isTouchFlg carries the choice over to it.
+    /// With flg true an interstitial ad is shown first; AdfrikunScript calls ClosePopupAfterAds
+    /// when it closes, and isTouchFlg carries the choice over to it.
     /// </summary>
     public void ClosePopup(bool flg = true)
     {
