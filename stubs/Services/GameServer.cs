@@ -91,24 +91,10 @@ public static class GameServer
         }
     }
 
-    // Reads an urlencoded or a multipart form (WWWForm sends either).
+    // Reads the url-encoded form that the WWW stand-in posts.
     private static NameValueCollection ReadForm(HttpListenerRequest request)
     {
-        string text;
-        using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8)) text = reader.ReadToEnd();
-        string type = request.ContentType ?? string.Empty;
-        if (!type.StartsWith("multipart/form-data")) return HttpUtility.ParseQueryString(text);
-        NameValueCollection form = new NameValueCollection();
-        string boundary = "--" + type.Substring(type.IndexOf("boundary=") + 9).Trim('"');
-        foreach (string part in text.Split(boundary))
-        {
-            int split = part.IndexOf("\r\n\r\n");
-            Match name = Regex.Match(part, "name=\"?([^\";\r\n]*)");
-            if (split < 0 || !name.Success) continue;
-            string value = part.Substring(split + 4);
-            if (value.EndsWith("\r\n")) value = value.Substring(0, value.Length - 2);
-            form[name.Groups[1].Value] = value;
-        }
-        return form;
+        using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            return HttpUtility.ParseQueryString(reader.ReadToEnd());
     }
 }
